@@ -7,7 +7,7 @@ using GestioHospitalaria.Models;
 using PagedList;
 using System.Data;
 using System.Data.Entity;
-using System.Data.Objects.SqlClient;
+using System.Data.Entity.SqlServer;
 namespace GestioHospitalaria.Controllers
 {
     public class AdministrarFarmacController : Controller

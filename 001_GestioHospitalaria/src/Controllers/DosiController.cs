@@ -324,7 +324,7 @@ namespace GestioHospitalaria.Controllers
                 
                     if (ModelState.IsValid)
                     {
-                        db.Entry(dosi).State = EntityState.Modified;
+                        db.Entry(dosi).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         return RedirectToAction("Index");
                     }

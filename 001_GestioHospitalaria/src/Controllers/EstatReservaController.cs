@@ -294,7 +294,7 @@ namespace GestioHospitalaria.Controllers
 
                     if (ModelState.IsValid && estatReserva.ID_EstatReserva > 3)
                     {
-                        db.Entry(estatReserva).State = EntityState.Modified;
+                        db.Entry(estatReserva).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         return RedirectToAction("Index");
                     }

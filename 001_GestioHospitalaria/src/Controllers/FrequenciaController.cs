@@ -325,7 +325,7 @@ namespace GestioHospitalaria.Controllers
 
                     if (ModelState.IsValid)
                     {
-                        db.Entry(frequencia).State = EntityState.Modified;
+                        db.Entry(frequencia).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         return RedirectToAction("Index");
                     }

@@ -302,7 +302,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     if (ModelState.IsValid)
                     {
-                        db.Entry(habitacio).State = System.Data.EntityState.Modified;
+                        db.Entry(habitacio).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         return RedirectToAction("Index");
                     }

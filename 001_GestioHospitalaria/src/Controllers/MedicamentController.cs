@@ -289,7 +289,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     if (ModelState.IsValid)
                     {
-                        db.Entry(medicament).State = System.Data.EntityState.Modified;
+                        db.Entry(medicament).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         return RedirectToAction("Index");
                     }

@@ -342,7 +342,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     if (ModelState.IsValid)
                     {
-                        db.Entry(pacient).State = System.Data.EntityState.Modified;
+                        db.Entry(pacient).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         return RedirectToAction("Index");
                     }

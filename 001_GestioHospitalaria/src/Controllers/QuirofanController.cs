@@ -295,7 +295,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     if (ModelState.IsValid)
                     {
-                        db.Entry(quirofan).State = EntityState.Modified;
+                        db.Entry(quirofan).State = System.Data.Entity.EntityState.Modified;
 
                         db.SaveChanges();
                         return RedirectToAction("Index");

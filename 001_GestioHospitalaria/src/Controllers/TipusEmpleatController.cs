@@ -345,7 +345,7 @@ namespace GestioHospitalaria.Controllers
 
                     if (ModelState.IsValid && tipusempleat.ID_TipusEmpleat > 4)
                     {
-                        db.Entry(tipusempleat).State = EntityState.Modified;
+                        db.Entry(tipusempleat).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         return RedirectToAction("Index");
                     }

@@ -340,7 +340,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     if (ModelState.IsValid && tipusordre.ID_TipusOrdre > 2)
                     {
-                        db.Entry(tipusordre).State = System.Data.EntityState.Modified;
+                        db.Entry(tipusordre).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         return RedirectToAction("Index");
                     }

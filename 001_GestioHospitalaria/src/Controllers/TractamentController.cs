@@ -4,7 +4,7 @@ using PagedList;
 using System;
 using System.Data;
 using System.Data.Entity;
-using System.Data.Objects.SqlClient;
+using System.Data.Entity.SqlServer;
 using System.Linq;
 using System.Web.Mvc;
 

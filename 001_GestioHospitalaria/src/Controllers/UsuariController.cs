@@ -297,7 +297,7 @@ namespace GestioHospitalaria.Controllers
                                 usuari.ID_TipusEmpleat = 1;
                                 usuari.NomUsuari = "Administrador";
                             }
-                            db.Entry(usuari).State = System.Data.EntityState.Modified;
+                            db.Entry(usuari).State = System.Data.Entity.EntityState.Modified;
                             db.SaveChanges();
                             return RedirectToAction("Index");
                         }

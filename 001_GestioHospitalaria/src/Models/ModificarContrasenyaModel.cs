@@ -132,7 +132,7 @@ namespace GestioHospitalaria.Models
                     {
                         resultat.Contrasenya = Auxiliar.Auxiliar.EncodeMD5(_confNewPassword);
 
-                        db.Entry(resultat).State = EntityState.Modified;
+                        db.Entry(resultat).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                     }
                     return resultat;
