@@ -14,16 +14,24 @@ namespace GestioHospitalaria.SqlServerStandIn
     {
         public SqliteConfiguration()
         {
-            SetProviderFactoryResolver(new FactoryResolver());
+            Loaded += (sender, e) => e.ReplaceService<IDbProviderFactoryResolver>(
+                (resolver, key) => new FactoryResolver(resolver));
         }
 
         private class FactoryResolver : IDbProviderFactoryResolver
         {
+            private readonly IDbProviderFactoryResolver resolver;
+
+            public FactoryResolver(IDbProviderFactoryResolver resolver)
+            {
+                this.resolver = resolver;
+            }
+
             public DbProviderFactory ResolveProviderFactory(DbConnection connection)
             {
                 if (connection is SQLiteConnection)
                     return SQLiteFactory.Instance;
-                return DbProviderFactories.GetFactory(connection.GetType().Namespace);
+                return resolver.ResolveProviderFactory(connection);
             }
         }
     }

@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Security.Cryptography;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Configuration;
 
 namespace GestioHospitalaria.Auxiliar
@@ -42,13 +42,13 @@ namespace GestioHospitalaria.Auxiliar
             return DireccioPerCrear;
         }
 
-        public static SqlDataReader findRecord(String consultaSql) 
+        public static SQLiteDataReader findRecord(String consultaSql) 
         {
             String connectionString = ConfigurationManager.ConnectionStrings["BD_GestioHospitalaria"].ConnectionString;
-            SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["BD_GestioHospitalaria"].ConnectionString);
+            SQLiteConnection connection = new SQLiteConnection(ConfigurationManager.ConnectionStrings["BD_GestioHospitalaria"].ConnectionString);
             connection.Open();
             var selectSql = consultaSql;
-            var selectCommand = new SqlCommand(selectSql, connection); 
+            var selectCommand = new SQLiteCommand(selectSql, connection); 
             var reader = selectCommand.ExecuteReader();
             return reader;
         }

@@ -6,6 +6,7 @@ namespace GestioHospitalaria.Models
 {
     public class AccountModel
     {
+        private BD_GestioHospitalariaEntities db;
         private string username;
         private string password;
         private bool rememberme;
@@ -37,10 +38,8 @@ namespace GestioHospitalaria.Models
         public Usuari IsValidEntity(String _NomUsuari, String _pwd)
         {
             _pwd = Auxiliar.Auxiliar.EncodeMD5(_pwd);
-            using (BD_GestioHospitalariaEntities db = new BD_GestioHospitalariaEntities())
-            {
-                return (from u in db.Usuari where u.NomUsuari == _NomUsuari && u.Contrasenya == _pwd select u).FirstOrDefault();
-            }
+            db = new BD_GestioHospitalariaEntities();
+            return (from u in db.Usuari where u.NomUsuari == _NomUsuari && u.Contrasenya == _pwd select u).FirstOrDefault();
         }
     }
 }
