@@ -15,7 +15,7 @@ if [ "${1:-}" = stop ]; then stop; exit 0; fi
 stop
 mkdir -p "$run"
 db="$web/App_Data/BD_GestioHospitalaria.db"
-[ -f "$db" ] || sqlite3 "$db" < "$web/App_Data/BD_GestioHospitalaria.sql"
+[ -f "$db" ] || sqlite3 "$db" < "$web/App_Data/BD_GestioHospitalaria.sql" > /dev/null
 cat > "$run/nginx.conf" <<CONF
 pid $run/nginx.pid;
 error_log $run/nginx-error.log;

@@ -1,6 +1,13 @@
 #!/usr/bin/env bash
-# Builds everything and runs the tests.
+# Builds everything, makes a fresh test database in each test project's output folder from the
+# program's schema-and-seed script and the tests' own rows, and runs the tests.
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build GestioHospitalaria.slnx
-dotnet test GestioHospitalaria.slnx --no-build
+for project in 003_GestioHospitalariaTestsControlle/src/GestioHospitalaria.Tests 002_GestioHospitalariaIntegracioTest/src/GestioHospitalaria.Integracio.Test; do
+  out=$(dirname "$project")/bin/Debug/net48
+  rm -f "$out"/BD_GestioHospitalaria.db*
+  cat 001_GestioHospitalaria/src/App_Data/BD_GestioHospitalaria.sql 003_GestioHospitalariaTestsControlle/TestData.sql | sqlite3 "$out/BD_GestioHospitalaria.db" > /dev/null
+  cp 001_GestioHospitalaria/src/bin/SQLite.Interop.dll "$out/"
+  dotnet test "$project.csproj" --no-build
+done

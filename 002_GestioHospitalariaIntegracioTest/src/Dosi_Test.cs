@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -48,7 +48,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Dosi where ID_Dosi=" + n.ID_Dosi;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // The query reads n.ID_Dosi after Create, so it relies on Create writing the new key
             // back into n; if it stays 0 the lookup finds no new row.
             registres = Auxiliar.Auxiliar.findRecord(sql);

@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -45,7 +45,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from EstatReserva where ID_EstatReserva=" + n.ID_EstatReserva;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // The query uses n.ID_EstatReserva after Create, so it depends on Create filling in
             // the generated key; with the key left at 0 nothing new is found.
             registres = Auxiliar.Auxiliar.findRecord(sql);

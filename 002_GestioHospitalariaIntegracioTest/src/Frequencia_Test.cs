@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -43,7 +43,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Frequencia where ID_Frequencia=" + n.ID_Frequencia;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // n.ID_Frequencia is read after Create, so the lookup works only if Create writes the
             // generated key back into n.
             registres = Auxiliar.Auxiliar.findRecord(sql);

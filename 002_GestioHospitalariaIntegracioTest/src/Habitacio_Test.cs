@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -43,7 +43,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Habitacio where ID_Habitacio=" + n.ID_Habitacio;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // The query is built from n.ID_Habitacio after Create, so it relies on Create writing
             // the generated key back into n.
             registres = Auxiliar.Auxiliar.findRecord(sql);

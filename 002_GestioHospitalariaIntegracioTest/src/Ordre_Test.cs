@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 using MvcContrib.TestHelper.Fakes;
@@ -51,7 +51,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Ordre where ID_Ordre=" + n.ID_Ordre;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // ID_Pacient, ID_TipusOrdre and ID_Usuari are all 1, so rows with key 1 must already
             // exist in those tables for Create to succeed.
             registres = Auxiliar.Auxiliar.findRecord(sql);

@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -46,7 +46,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Pacient where ID_Pacient=" + n.ID_Pacient;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // n.ID_Pacient is read after Create, so the lookup depends on Create writing the
             // generated key back into n.
             registres = Auxiliar.Auxiliar.findRecord(sql);

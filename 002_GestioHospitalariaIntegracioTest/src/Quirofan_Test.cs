@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -42,7 +42,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Quirofan where ID_Quirofan=" + n.ID_Quirofan;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // The query uses n.ID_Quirofan after Create, so it works only if Create writes the
             // generated key back into n.
             registres = Auxiliar.Auxiliar.findRecord(sql);

@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -42,7 +42,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from TipusEmpleat where ID_TipusEmpleat=" + n.ID_TipusEmpleat;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // n.ID_TipusEmpleat is read after Create, so the lookup depends on Create filling in
             // the generated key.
             registres = Auxiliar.Auxiliar.findRecord(sql);

@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -42,7 +42,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from TipusOrdre where ID_TipusOrdre=" + n.ID_TipusOrdre;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // The query reads n.ID_TipusOrdre after Create, so it relies on Create writing the
             // generated key back into n.
             registres = Auxiliar.Auxiliar.findRecord(sql);

@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 using MvcContrib.TestHelper.Fakes;
@@ -54,7 +54,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Tractament where ID_Tractament=" + n.ID_Tractament;
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // ID_Pacient, ID_Dosi, ID_Frequencia, ID_Medicament and ID_Usuari are all 1, so rows
             // with key 1 must already exist in those tables. DataFi is set one day after
             // DataInici.

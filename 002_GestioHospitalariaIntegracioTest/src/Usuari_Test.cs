@@ -4,7 +4,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Mvc;
 using GestioHospitalaria.Auxiliar;
 
@@ -46,7 +46,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Usuari where NomUsuari ='ProvaTest001' and Contrasenya = '" + Auxiliar.Auxiliar.EncodeMD5("ProvaTest001") + "'";
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // The row is looked up by name and MD5 of the password, so the check assumes Create
             // stores the password as its EncodeMD5 result.
             registres = Auxiliar.Auxiliar.findRecord(sql);
@@ -69,7 +69,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             //Comprovant element creat
             string sql = "Select * from Usuari where NomUsuari ='ProvaTest001' and Contrasenya = '" + Auxiliar.Auxiliar.EncodeMD5("ProvaTest001") + "'";
-            SqlDataReader registres;
+            SQLiteDataReader registres;
             // The query uses the same name and MD5 password that CreateUser wrote.
             registres = Auxiliar.Auxiliar.findRecord(sql);
             //Creant un Mock Session

@@ -41,9 +41,8 @@ namespace GestioHospitalaria.Tests.Controllers
             builder.InitializeController(accountController);
             AccountModel accountModel = Auxiliar.Auxiliar.GetAccountModelError();
 
-            // This calls LoginSQL rather than Login, and the cast expects a ViewResult, so a
-            // redirect would throw here.
-            ViewResult result = (ViewResult)accountController.LoginSQL(accountModel);
+            // The cast expects a ViewResult, so a redirect would throw here.
+            ViewResult result = (ViewResult)accountController.Login(accountModel);
             Assert.AreEqual(null, result.ViewBag.Message);
         }
 

@@ -274,31 +274,30 @@ namespace GestioHospitalaria.Tests.Controllers
             // to set it.
             var TestManteniment = controller.Index(null, null, null, 0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestManteniment.RouteValues["action"]);
-            // The Session error text is the platform's InvalidCastException message in Spanish;
-            // this assertion only matches when the test runs under a Spanish UI culture, since the
-            // exact wording comes from the runtime resources.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
+            // The Session error text is the platform's InvalidCastException message, as Mono words
+            // it; the exact wording comes from the runtime resources.
+            Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
             var TestDetails = controller.Details(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestDetails.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
             var TestCreateGET = controller.Create() as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestCreateGET.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
             var TestCreatePOST = controller.Create(administrarfarmac) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestCreatePOST.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
             var TestEditGET = controller.Edit(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestEditGET.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
             var TestEditPOST = controller.Edit(administrarfarmac) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestEditPOST.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
             var TestDeleteGET = controller.Delete(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestDeleteGET.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
             var TestDeletePOST = controller.Delete(administrarfarmac.ID_AdministrarFarmac) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestDeletePOST.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
 
 
 

@@ -345,53 +345,52 @@ namespace GestioHospitalaria.Tests.Controllers
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result.RouteValues["action"]);
-            // The expected text is the runtime's Spanish cast message, so this assertion depends
-            // on the culture the tests run under; on a runtime with another language the text
-            // differs and the test fails.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            // The expected text is the runtime's cast message as Mono words it; on a runtime with
+            // another language the text differs and the test fails.
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result1 = controller.Details(0)
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result2 = controller.Create()
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result2.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result3 = controller.Create(dosi)
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result3.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result4 = controller.Edit(0)
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result4.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result5 = controller.Edit(dosi)
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result5.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result6 = controller.Delete(0)
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result6.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
 
             RedirectToRouteResult result7 = controller.Delete(dosi.ID_Dosi)
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result7.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
         }
 

@@ -345,32 +345,31 @@ namespace GestioHospitalaria.Tests.Controllers
             //act
             var result1 = (RedirectToRouteResult)controller.Index(null, null, null,0);
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
-            // The expected text is the runtime's InvalidCastException message in Spanish, so this
-            // assertion only matches when the tests run under a Spanish UI culture.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            // The expected text is the runtime's InvalidCastException message as Mono words it.
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             // Each action is checked right after its call because every call overwrites
             // Session["ErrorMes"]; checking them all at the end would only see the last message.
             var result2 = (RedirectToRouteResult)controller.Details(0);
             Assert.AreEqual("Logout", result2.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result3 = (RedirectToRouteResult)controller.Create();
             Assert.AreEqual("Logout", result3.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result4 = (RedirectToRouteResult)controller.Create(A);
             Assert.AreEqual("Logout", result4.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result5 = (RedirectToRouteResult)controller.Edit(0);
             Assert.AreEqual("Logout", result5.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result6 = (RedirectToRouteResult)controller.Edit(A);
             Assert.AreEqual("Logout", result6.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result8 = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", result8.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result9 = (RedirectToRouteResult)controller.Delete(A.ID_EstatReserva);
             Assert.AreEqual("Logout", result9.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
         }
         

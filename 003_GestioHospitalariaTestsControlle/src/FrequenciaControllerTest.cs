@@ -303,30 +303,29 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual("Logout", result.RouteValues["action"]);
             // Every action in this test must record the same conversion error in
             // Session["ErrorMes"], so the controller evidently casts the injected repository to
-            // EntityGestioHospitalariaManagerRepository; the text is the Spanish runtime message,
-            // so the assertion only passes under a Spanish .NET culture.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            // EntityGestioHospitalariaManagerRepository; the text is Mono's runtime message.
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result11 = controller.Details(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result11.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result21 = controller.Create() as RedirectToRouteResult;
             Assert.AreEqual("Logout", result21.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result31 = controller.Create(Frequencia) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result31.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result41 = controller.Edit(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result41.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result51 = controller.Edit(Frequencia) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result51.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result91 = controller.Delete(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result91.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var result81 = controller.Delete(Frequencia.ID_Frequencia) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result81.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
         }
 

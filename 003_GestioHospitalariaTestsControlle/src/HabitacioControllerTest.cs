@@ -333,40 +333,40 @@ namespace GestioHospitalaria.Tests.Controllers
             // message in Session["ErrorMes"] and redirects to Logout. The expected text is the
             // runtime's localized cast message, so the assertion only holds on a machine with that
             // runtime culture.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
 
             // ErrorMes is overwritten by each action, so every assertion checks the message left
             // by the call just before it.
             RedirectToRouteResult Res1 = (RedirectToRouteResult)controller.Details(0);
             Assert.AreEqual("Logout", Res1.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult Res2 = (RedirectToRouteResult)controller.Create();
             Assert.AreEqual("Logout", Res2.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult Res3 = (RedirectToRouteResult)controller.Create(TempObject);
             Assert.AreEqual("Logout", Res3.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult Res4 = (RedirectToRouteResult)controller.Edit(0);
             Assert.AreEqual("Logout", Res4.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult Res5 = (RedirectToRouteResult)controller.Edit(TempObject);
             Assert.AreEqual("Logout", Res5.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult Res6 = (RedirectToRouteResult)controller.Delete(0);
 
             Assert.AreEqual("Logout", Res6.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult Res7 = (RedirectToRouteResult)controller.Delete(TempObject.ID_Habitacio);
 
             Assert.AreEqual("Logout", Res7.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }
 
         #region Helper methods

@@ -330,45 +330,44 @@ namespace GestioHospitalaria.Tests.Controllers
             controller.HttpContext.Session["IDTipusEmpleat"]=4;
             RedirectToRouteResult result1 = (RedirectToRouteResult) controller.Index(null,null,null,0);
             Assert.AreEqual( "Logout", result1.RouteValues[ "action" ] );
-            // The expected text is the framework's InvalidCastException message in Spanish, raised
+            // The expected text is the framework's InvalidCastException message (Mono's), raised
             // because the controller casts its repository to
             // EntityGestioHospitalariaManagerRepository and the in-memory store is a different
-            // type. The comparison only holds when the test runs under a Spanish UI culture. Under
-            // any other culture the session value differs and every ErrorMes assertion in this
-            // test fails.
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] );
+            // type. Under another runtime's wording the session value differs and every ErrorMes
+            // assertion in this test fails.
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] );
 
             RedirectToRouteResult result2 = (RedirectToRouteResult) controller.IndexOpen(null,null,null,0);
             Assert.AreEqual( "Logout", result2.RouteValues[ "action" ] );
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] );
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] );
 
             RedirectToRouteResult result3 = (RedirectToRouteResult) controller.Details(0);
             Assert.AreEqual( "Logout", result3.RouteValues[ "action" ] ); 
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] ); 
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] ); 
 
             RedirectToRouteResult result4 = (RedirectToRouteResult) controller.Create("1");
             Assert.AreEqual( "Logout", result4.RouteValues[ "action" ] );
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] );
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] );
 
             RedirectToRouteResult result5 = (RedirectToRouteResult) controller.Create(ingres);
             Assert.AreEqual( "Logout", result5.RouteValues[ "action" ] ); 
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] ); 
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] ); 
 
             RedirectToRouteResult result6 = (RedirectToRouteResult) controller.Edit(0); 
             Assert.AreEqual( "Logout", result6.RouteValues[ "action" ] ); 
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] ); 
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] ); 
 
             RedirectToRouteResult result7 = (RedirectToRouteResult) controller.Edit(ingres); 
             Assert.AreEqual( "Logout", result7.RouteValues[ "action" ] ); 
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] ); 
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] ); 
 
             RedirectToRouteResult result8 = (RedirectToRouteResult) controller.Delete(0); 
             Assert.AreEqual( "Logout", result8.RouteValues[ "action" ] ); 
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] ); 
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] ); 
 
             RedirectToRouteResult result9 = (RedirectToRouteResult) controller.Delete(ingres.ID_Ingres);
             Assert.AreEqual( "Logout", result9.RouteValues[ "action" ] );
-            Assert.AreEqual( "No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"] ); 
+            Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] ); 
 
         }
 

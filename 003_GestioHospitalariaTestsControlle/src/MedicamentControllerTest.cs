@@ -357,41 +357,41 @@ namespace GestioHospitalaria.Tests.Controllers
             //act
             RedirectToRouteResult ResultIndex = (RedirectToRouteResult)pc.Index(null, null, null, 0);
             Assert.AreEqual("Logout", ResultIndex.RouteValues["action"]);
-            // The expected ErrorMes is the runtime's Spanish cast-failure message, so this
-            // assertion only passes under a Spanish culture; it also shows the controller casts
+            // The expected ErrorMes is the runtime's cast-failure message as Mono words it; it
+            // also shows the controller casts
             // its repository to EntityGestioHospitalariaManagerRepository, and the in-memory one
             // fails that cast.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", pc.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
 
             // ErrorMes is overwritten by each action, so it is checked right after each call
             // rather than once at the end.
             RedirectToRouteResult ResultDetails = (RedirectToRouteResult)pc.Details(0);
             Assert.AreEqual("Logout", ResultDetails.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", pc.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult ResultCreate = (RedirectToRouteResult)pc.Create();
             Assert.AreEqual("Logout", ResultCreate.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", pc.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult ResultCreatePost = (RedirectToRouteResult)pc.Create(bp);
             Assert.AreEqual("Logout", ResultCreatePost.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", pc.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult ResultEdit = (RedirectToRouteResult)pc.Edit(0);
             Assert.AreEqual("Logout", ResultEdit.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", pc.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult ResultEditPost = (RedirectToRouteResult)pc.Edit(bp);
             Assert.AreEqual("Logout", ResultEditPost.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", pc.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult ResultDelete = (RedirectToRouteResult)pc.Delete(0);
             Assert.AreEqual("Logout", ResultDelete.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", pc.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult ResultDeleteConfirmed = (RedirectToRouteResult)pc.Delete(bp.ID_Medicament);
             Assert.AreEqual("Logout", ResultDeleteConfirmed.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", pc.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
         }
     }
 }

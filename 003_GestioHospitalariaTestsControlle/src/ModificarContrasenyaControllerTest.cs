@@ -39,7 +39,7 @@ namespace GestioHospitalaria.Tests.Controllers
             ModificarContrasenyaModel account = Auxiliar.Auxiliar.GetModificarContrasenyaModel();
 
             //Act
-            RedirectToRouteResult login = (RedirectToRouteResult)controller.IndexSQL(account, true);
+            RedirectToRouteResult login = (RedirectToRouteResult)controller.Index(account, true);
 
             //Assert
             Assert.AreEqual("Index", login.RouteValues["action"]);

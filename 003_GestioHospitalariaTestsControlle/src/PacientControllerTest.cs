@@ -325,38 +325,38 @@ namespace GestioHospitalaria.Tests.Controllers {
             // language and the full type names exactly. Running under another culture, or renaming
             // or moving either repository class, changes the message and fails every assertion of
             // this kind.
-            Assert.AreEqual("No se puede convertir un objeto de tipo \'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository\' al tipo \'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository\'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
 
             var detailsUS = (RedirectToRouteResult)controller.Details(0);
             Assert.AreEqual("Logout", detailsUS.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo \'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository\' al tipo \'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository\'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
 
             var createUS = (RedirectToRouteResult)controller.Create();
             Assert.AreEqual("Logout", createUS.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo \'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository\' al tipo \'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository\'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var createPacientUS = (RedirectToRouteResult)controller.Create(newPacient);
             Assert.AreEqual("Logout", createPacientUS.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo \'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository\' al tipo \'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository\'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var editUS = (RedirectToRouteResult)controller.Edit(0);
             Assert.AreEqual("Logout", editUS.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo \'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository\' al tipo \'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository\'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var editPacientUS = (RedirectToRouteResult)controller.Edit(newPacient);
             Assert.AreEqual("Logout", editPacientUS.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo \'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository\' al tipo \'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository\'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
 
             var deleteUS = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", deleteUS.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo \'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository\' al tipo \'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository\'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var deleteWithParamUS = (RedirectToRouteResult)controller.Delete(newPacient.ID_Pacient);
             Assert.AreEqual("Logout", deleteWithParamUS.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo \'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository\' al tipo \'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository\'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
         }
 

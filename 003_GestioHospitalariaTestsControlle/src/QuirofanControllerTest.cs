@@ -307,31 +307,30 @@ namespace GestioHospitalaria.Tests.Controllers
             controller.HttpContext.Session["IDTipusEmpleat"] = 1;
             RedirectToRouteResult result1 = (RedirectToRouteResult)controller.Index(null, null, null, 0);
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
-            // The expected text is the runtime's Spanish message for a failed cast from the
-            // in-memory repository to EntityGestioHospitalariaManagerRepository, so this assertion
-            // passes only when the test runs under a Spanish UI culture.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            // The expected text is the runtime's message (Mono's) for a failed cast from the
+            // in-memory repository to EntityGestioHospitalariaManagerRepository.
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             RedirectToRouteResult result2 = (RedirectToRouteResult)controller.Details(0);
             Assert.AreEqual("Logout", result2.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             RedirectToRouteResult result3 = (RedirectToRouteResult)controller.Create();
             Assert.AreEqual("Logout", result3.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             RedirectToRouteResult result4 = (RedirectToRouteResult)controller.Create(testQ1);
             Assert.AreEqual("Logout", result4.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             RedirectToRouteResult result5 = (RedirectToRouteResult)controller.Edit(0);
             Assert.AreEqual("Logout", result5.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             RedirectToRouteResult result6 = (RedirectToRouteResult)controller.Edit(testQ1);
             Assert.AreEqual("Logout", result6.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             RedirectToRouteResult result7 = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", result7.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             RedirectToRouteResult result8 = (RedirectToRouteResult)controller.Delete(testQ1.ID_Quirofan);
             Assert.AreEqual("Logout", result8.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }
 
         #endregion

@@ -286,47 +286,46 @@ namespace GestioHospitalaria.Tests.Controllers
            //Act
            RedirectToRouteResult result1 = (RedirectToRouteResult)controller.Index(null, null, null, 0);
            Assert.AreEqual("Logout", result1.RouteValues["action"]);
-           // The expected text is the runtime's Spanish-culture InvalidCastException message, so
-           // this assertion depends on the test machine's UI culture and on the exact type names
-           // of both repositories.
-           Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.",
+           // The expected text is the runtime's InvalidCastException message as Mono words it, so
+           // this assertion depends on the runtime.
+           Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
 
            RedirectToRouteResult result2 = (RedirectToRouteResult)controller.Details(0);
            Assert.AreEqual("Logout", result2.RouteValues["action"]);
-           Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.",
+           Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
 
            // A non-empty selection goes on to the repository, so it reaches the failing cast
            // instead of the Index redirect that Ask_UserToSelect checks for an empty one.
            RedirectToRouteResult result3 = (RedirectToRouteResult)controller.Create("1");
            Assert.AreEqual("Logout", result3.RouteValues["action"]);
-           Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.",
+           Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
 
            RedirectToRouteResult result3_1 = (RedirectToRouteResult)controller.Create(valid1);
            Assert.AreEqual("Logout", result3_1.RouteValues["action"]);
-           Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.",
+           Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
 
            RedirectToRouteResult result5 = (RedirectToRouteResult)controller.Edit(0);
            Assert.AreEqual("Logout", result5.RouteValues["action"]);
-           Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.",
+           Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
 
            RedirectToRouteResult result5_1 = (RedirectToRouteResult)controller.Edit(valid1);
            Assert.AreEqual("Logout", result5_1.RouteValues["action"]);
-           Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.",
+           Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
 
            RedirectToRouteResult result7 = (RedirectToRouteResult)controller.Delete(0);
            Assert.AreEqual("Logout", result7.RouteValues["action"]);
-           Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.",
+           Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
 
            RedirectToRouteResult result7_1 = (RedirectToRouteResult)controller.Delete(valid1.ID_Reserva);
            Assert.AreEqual("Logout", result7_1.RouteValues["action"]);
-           Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.",
+           Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
        }
        [TestMethod()]

@@ -9,8 +9,6 @@ using GestioHospitalaria.Auxiliar;
 using GestioHospitalaria.Controllers;
 using GestioHospitalaria.Tests.Models;
 using GestioHospitalaria.Models;
-using GestioHospitalaria.Models.Repositories;
-using GestioHospitalaria.Models.Encriptaciones;
 
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MvcContrib.TestHelper;
@@ -444,41 +442,41 @@ namespace GestioHospitalaria.Tests.Controllers
             // Act
             var result1 = (RedirectToRouteResult)controller.Index(null, null, null, 0);
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
-            // The expected text is the runtime's own cast-failure message, so it matches only when
-            // the framework messages are in Spanish; under another UI culture the wording differs
+            // The expected text is the runtime's own cast-failure message, as Mono words it; under
+            // another runtime the wording differs
             // and every ErrorMes assertion here fails even though the controller behaves the same.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             // ErrorMes is asserted after each call, so each action must write the message itself;
             // a value left over from the earlier call would also match, so these checks cannot
             // tell a stale message from a fresh one.
             var result2 = (RedirectToRouteResult)controller.Details(0);   
             Assert.AreEqual("Logout", result2.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var result3 = (RedirectToRouteResult)controller.Create();
             Assert.AreEqual("Logout", result3.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var result4 = (RedirectToRouteResult)controller.Create(p);
             Assert.AreEqual("Logout", result4.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var result5 = (RedirectToRouteResult)controller.Edit(0);
             Assert.AreEqual("Logout", result5.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var result6 = (RedirectToRouteResult)controller.Edit(p);
             Assert.AreEqual("Logout", result6.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var result7 = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", result7.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             var result8 = (RedirectToRouteResult)controller.Delete(p.ID_TipusEmpleat);
             Assert.AreEqual("Logout", result8.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }
         #endregion
 

@@ -316,38 +316,38 @@ namespace GestioHospitalaria.Tests.Controllers
             // act
             RedirectToRouteResult result1 = (RedirectToRouteResult)controller.Index();
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
-            // The expected text is the localized message of the InvalidCastException raised when
-            // the in-memory repository is cast to EntityGestioHospitalariaManagerRepository. It is
-            // in Spanish, so this assertion only matches under a Spanish runtime culture.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            // The expected text is the message of the InvalidCastException raised when the
+            // in-memory repository is cast to EntityGestioHospitalariaManagerRepository, as Mono
+            // words it.
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result4 = (RedirectToRouteResult)controller.Details(0);
             Assert.AreEqual("Logout", result4.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result5 = (RedirectToRouteResult)controller.Create();
             Assert.AreEqual("Logout", result5.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result6 = (RedirectToRouteResult)controller.Create(elementOK);
             Assert.AreEqual("Logout", result6.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result8 = (RedirectToRouteResult)controller.Edit(0);
             Assert.AreEqual("Logout", result8.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result9 = (RedirectToRouteResult)controller.Edit(elementOK);
             Assert.AreEqual("Logout", result9.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result11 = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", result11.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
             RedirectToRouteResult result12 = (RedirectToRouteResult)controller.Delete(elementOK.ID_TipusOrdre);
             Assert.AreEqual("Logout", result12.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }
 
 

@@ -272,30 +272,30 @@ namespace GestioHospitalaria.Tests.Controllers
             // The expected text is the message of the cast failure raised when the controller
             // treats its repository as EntityGestioHospitalariaManagerRepository; the in-memory
             // repository cannot be cast, so every action fails, stores this message in
-            // Session["ErrorMes"] and redirects to Logout. The wording is Spanish because it comes
-            // from the runtime, so this assertion depends on the culture the tests run under.
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            // Session["ErrorMes"] and redirects to Logout. The wording comes from the runtime
+            // (Mono), so this assertion depends on it.
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var rtr_Details = (RedirectToRouteResult)controller.Details(0);
             Assert.AreEqual("Logout", rtr_Details.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var rtr_Create = (RedirectToRouteResult)controller.Create();
             Assert.AreEqual("Logout", rtr_Create.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var rtr_Create_Usuari = (RedirectToRouteResult)controller.Create(testObject);
             Assert.AreEqual("Logout", rtr_Create_Usuari.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var rtr_Edit = (RedirectToRouteResult)controller.Edit(0);
             Assert.AreEqual("Logout", rtr_Edit.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var rtr_Edit_Usuari = (RedirectToRouteResult)controller.Edit(testObject);
             Assert.AreEqual("Logout", rtr_Edit_Usuari.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var rtr_Delete = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", rtr_Delete.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
             var rtr_Delete_Consiergeria = (RedirectToRouteResult)controller.Delete(testObject.ID_Usuari);
             Assert.AreEqual("Logout", rtr_Delete_Consiergeria.RouteValues["action"]);
-            Assert.AreEqual("No se puede convertir un objeto de tipo 'GestioHospitalaria.Tests.Models.InMemoryGestioHospitalariaRepository' al tipo 'GestioHospitalaria.Models.EntityGestioHospitalariaManagerRepository'.", controller.HttpContext.Session["ErrorMes"]);
+            Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 -- Schema and seed of the GestioHospitalaria database (SQLite).
+PRAGMA journal_mode = WAL;
 PRAGMA foreign_keys = ON;
 
 CREATE TABLE TipusEmpleat (
@@ -115,11 +116,12 @@ CREATE TABLE sysdiagrams (
 );
 
 -- What the program needs to be used at all: the employee types as Login numbers them, the order
--- types (1 hospitalisation, 2 operation) and the booking state that bookings start in, and the
--- first Administrador (password "Administrador", stored as Auxiliar.EncodeMD5 of it).
+-- types (1 hospitalisation, 2 operation), the three booking states that the program reserves
+-- (bookings start in state 1), and the first Administrador (password "Administrador", stored as
+-- Auxiliar.EncodeMD5 of it).
 INSERT INTO TipusEmpleat (ID_TipusEmpleat, Descripcio) VALUES
     (1, 'Administrador'), (2, 'Metge'), (3, 'Infermera'), (4, 'Recepcionista');
 INSERT INTO TipusOrdre (ID_TipusOrdre, Descripcio) VALUES (1, 'Hospitalització'), (2, 'Operació');
-INSERT INTO EstatReserva (ID_EstatReserva, Descripcio) VALUES (1, 'Reservat');
+INSERT INTO EstatReserva (ID_EstatReserva, Descripcio) VALUES (1, 'Reservat'), (2, 'Realitzat'), (3, 'Anul·lat');
 INSERT INTO Usuari (ID_Usuari, ID_TipusEmpleat, NomUsuari, Contrasenya, Nom)
     VALUES (1, 1, 'Administrador', '2A2E9A58102784CA18E2605A4E727B5F', 'Administrador');

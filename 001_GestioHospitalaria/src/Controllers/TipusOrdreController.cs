@@ -152,7 +152,7 @@ namespace GestioHospitalaria.Controllers
 
         // GET: /TipusOrdre/
 
-        public ActionResult Index(string sortOrder, string currentFilter,string searchString,int? page)
+        public ActionResult Index(string sortOrder = null, string currentFilter = null, string searchString = null, int? page = null)
         {
             try
             {
