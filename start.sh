@@ -7,9 +7,13 @@ web="$here/001_GestioHospitalaria/src"
 run="$here/.run"
 port=${PORT:-8080}
 stop() {
-  [ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
-  [ -f "$run/fastcgi.pid" ] && kill "$(cat "$run/fastcgi.pid")" 2>/dev/null || true
-  rm -f "$run/nginx.pid" "$run/fastcgi.pid"
+  for f in "$run/nginx.pid" "$run/fastcgi.pid"; do
+    [ -f "$f" ] || continue
+    pid=$(cat "$f")
+    kill "$pid" 2>/dev/null || true
+    while kill -0 "$pid" 2>/dev/null; do sleep 0.2; done
+    rm -f "$f"
+  done
 }
 if [ "${1:-}" = stop ]; then stop; exit 0; fi
 stop
