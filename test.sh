@@ -1,13 +1,20 @@
 #!/usr/bin/env bash
 # Builds everything, makes a fresh test database in each test project's output folder from the
-# program's schema-and-seed script and the tests' own rows, and runs the tests.
+# program's schema-and-seed script and the tests' own rows, runs the tests and prints the totals.
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build GestioHospitalaria.slnx
+log=$(mktemp)
+status=0
 for project in 003_GestioHospitalariaTestsControlle/src/GestioHospitalaria.Tests 002_GestioHospitalariaIntegracioTest/src/GestioHospitalaria.Integracio.Test; do
   out=$(dirname "$project")/bin/Debug/net48
   rm -f "$out"/BD_GestioHospitalaria.db*
   cat 001_GestioHospitalaria/src/App_Data/BD_GestioHospitalaria.sql 003_GestioHospitalariaTestsControlle/TestData.sql | sqlite3 "$out/BD_GestioHospitalaria.db" > /dev/null
   cp 001_GestioHospitalaria/src/bin/SQLite.Interop.dll "$out/"
-  dotnet test "$project.csproj" --no-build
+  dotnet test "$project.csproj" --no-build | tee -a "$log" || status=1
 done
+passed=$(grep -o 'Passed: *[0-9]*' "$log" | awk '{s += $2} END {print s + 0}')
+failed=$(grep -o 'Failed: *[0-9]*' "$log" | awk '{s += $2} END {print s + 0}')
+rm -f "$log"
+echo "$passed passed, $failed failed"
+exit $status
