@@ -1,8 +1,8 @@
 // Stand-in for StructureMap 2.6's ObjectFactory and its XML configuration, which StructureMap 4
 // dropped; the container work is handed on to StructureMap 4.7.1's Container.
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Xml.Linq;
 
 namespace StructureMap
@@ -35,7 +35,7 @@ namespace StructureMap
 
         private class XmlInitializationExpression : IInitializationExpression
         {
-            private readonly System.Collections.Generic.List<XElement> plugins = new System.Collections.Generic.List<XElement>();
+            private readonly List<XElement> plugins = new List<XElement>();
 
             // Reads each <DefaultInstance PluginType="..." PluggedType="..."/> of the file; a relative
             // path is taken from the application's base directory.
@@ -49,14 +49,9 @@ namespace StructureMap
             {
                 foreach (XElement plugin in plugins)
                 {
-                    x.For(FindType((string)plugin.Attribute("PluginType")))
-                     .Use(FindType((string)plugin.Attribute("PluggedType")));
+                    x.For(Type.GetType((string)plugin.Attribute("PluginType"), true))
+                     .Use(Type.GetType((string)plugin.Attribute("PluggedType"), true));
                 }
-            }
-
-            private static Type FindType(string name)
-            {
-                return Type.GetType(name, true);
             }
         }
     }
