@@ -10,8 +10,6 @@ namespace PagedList
     {
         int PageCount { get; }
         int PageNumber { get; }
-        int PageSize { get; }
-        int TotalItemCount { get; }
         bool HasPreviousPage { get; }
         bool HasNextPage { get; }
     }
@@ -22,17 +20,13 @@ namespace PagedList
 
         public PagedList(IQueryable<T> source, int pageNumber, int pageSize)
         {
-            TotalItemCount = source.Count();
             PageNumber = pageNumber;
-            PageSize = pageSize;
-            PageCount = (TotalItemCount + pageSize - 1) / pageSize;
+            PageCount = (source.Count() + pageSize - 1) / pageSize;
             items = source.Skip((pageNumber - 1) * pageSize).Take(pageSize).ToList();
         }
 
         public int PageCount { get; private set; }
         public int PageNumber { get; private set; }
-        public int PageSize { get; private set; }
-        public int TotalItemCount { get; private set; }
         public bool HasPreviousPage { get { return PageNumber > 1; } }
         public bool HasNextPage { get { return PageNumber < PageCount; } }
 
