@@ -21,6 +21,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         //list all records for test
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
@@ -28,6 +29,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         //create for test
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -36,6 +38,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(AdministrarFarmac administrarfarmac)
         {
             try
@@ -61,6 +64,7 @@ namespace GestioHospitalaria.Controllers
 
 
         //edit test
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             AdministrarFarmac administrarfarmac = _repository.GetAdministrarFarmacByID(id);
@@ -72,6 +76,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(AdministrarFarmac administrarFarmac)
         {
 
@@ -99,6 +104,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         //delete
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
 
@@ -108,6 +114,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(AdministrarFarmac administrarFarmac)
         {
             try

@@ -19,6 +19,7 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
@@ -26,6 +27,7 @@ namespace GestioHospitalaria.Controllers
             return View("IndexListTest", _repository.GetAllDosi());
         }
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -35,6 +37,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Dosi Dosi)
         {
             try
@@ -57,6 +60,7 @@ namespace GestioHospitalaria.Controllers
             return View(Dosi);
         }
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Dosi Dosi = _repository.GetDosiByID(id);
@@ -67,6 +71,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(Dosi Dosi)
         {
             try
@@ -89,6 +94,7 @@ namespace GestioHospitalaria.Controllers
             return View(Dosi);
         }
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Dosi Dosi = _repository.GetDosiByID(id);
@@ -98,6 +104,7 @@ namespace GestioHospitalaria.Controllers
         }
         
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(Dosi Dosi)
         {
             try

@@ -20,11 +20,14 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
 
+        [NonAction]
         public ViewResult IndexListTest() { ViewBag.Message = "Index List Test"; return View("IndexListTest", _repository.GetAllEstatReserva()); }
+        [NonAction]
         public ActionResult CreateTest() { ViewBag.Message = "Entrada Creació"; return View("CreateTest"); }
 
         [ValidateAntiForgeryToken]
         [HttpPost]
+        [NonAction]
         public ActionResult CreateTest(EstatReserva EstatReserva)
         {
             try
@@ -43,6 +46,7 @@ namespace GestioHospitalaria.Controllers
             return View(EstatReserva);
         }
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             EstatReserva EstatReserva = _repository.GetEstatReservaByID(id);
@@ -52,6 +56,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(EstatReserva EstatReserva)
         {
             try
@@ -72,6 +77,7 @@ namespace GestioHospitalaria.Controllers
             return View(EstatReserva);
         }
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             EstatReserva EstatReserva = _repository.GetEstatReservaByID(id);
@@ -80,6 +86,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(EstatReserva EstatReserva)
         {
             try

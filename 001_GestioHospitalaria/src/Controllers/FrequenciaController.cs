@@ -20,6 +20,7 @@ namespace GestioHospitalaria.Controllers
 
         // Llistat dades compleix el patró MVC
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
@@ -28,6 +29,7 @@ namespace GestioHospitalaria.Controllers
 
         //Obrir la pàgina d'alta (CRUD)
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -38,6 +40,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Frequencia Frequencia)
         {
             try
@@ -61,6 +64,7 @@ namespace GestioHospitalaria.Controllers
 
         //Obrir la pàgina d'edició (CRUD)
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Frequencia Frequencia = _repository.GetFrequenciaByID(id);
@@ -72,6 +76,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(Frequencia Frequencia)
         {
             try
@@ -95,6 +100,7 @@ namespace GestioHospitalaria.Controllers
 
         //Obrir la pàgina d'esborrar (CRUD)
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Frequencia Frequencia = _repository.GetFrequenciaByID(id);
@@ -105,6 +111,7 @@ namespace GestioHospitalaria.Controllers
         //Esborrar de dades compleix el patró MVC
 
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(Frequencia Frequencia)
         {
             try

@@ -20,6 +20,7 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
           ViewBag.Message = "Index List Test";
@@ -27,6 +28,7 @@ namespace GestioHospitalaria.Controllers
           return View("IndexListTest", _repository.GetAllHabitacio());
         }
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -35,6 +37,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Habitacio Habitacio)
         {
             try
@@ -57,6 +60,7 @@ namespace GestioHospitalaria.Controllers
         //
         // GET: /Habitacio/EditTest/5
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Habitacio Habitacio = _repository.GetHabitacioByID(id);
@@ -68,6 +72,7 @@ namespace GestioHospitalaria.Controllers
 
         [ValidateAntiForgeryToken]
         [HttpPost]
+        [NonAction]
         public ActionResult EditTest(Habitacio Habitacio)
         {
             try {
@@ -91,6 +96,7 @@ namespace GestioHospitalaria.Controllers
         //
         // GET: /Habitacio/DeleteTest/5
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Habitacio Habitacio = _repository.GetHabitacioByID(id);
@@ -104,6 +110,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult DeleteTest(Habitacio Habitacio)
         {
             try {

@@ -23,6 +23,7 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
@@ -32,6 +33,7 @@ namespace GestioHospitalaria.Controllers
         //
         // GET: /Ingres/CreateTest
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -43,6 +45,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Ingres Ingres)
         {
             try
@@ -67,6 +70,7 @@ namespace GestioHospitalaria.Controllers
         //
         // GET: /Ingres/EditTest/5
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Ingres Ingres = _repository.GetIngresByID(id);
@@ -79,6 +83,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(Ingres Ingres)
         {
             try
@@ -103,6 +108,7 @@ namespace GestioHospitalaria.Controllers
         //
         // GET: /Ingres/DeleteTest/5
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Ingres Ingres = _repository.GetIngresByID(id);
@@ -114,6 +120,7 @@ namespace GestioHospitalaria.Controllers
         // POST: /Ingres/DeleteTest/5
 
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(Ingres Ingres)
         {
             try

@@ -18,12 +18,14 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
             return View("IndexListTest", _repository.GetAllMedicament());
         }
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -32,6 +34,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Medicament Medicament)
         {
             try
@@ -52,6 +55,7 @@ namespace GestioHospitalaria.Controllers
             return View(Medicament);
         }
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Medicament Medicament = _repository.GetMedicamentByID(id);
@@ -61,6 +65,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(Medicament Medicament)
         {
             try
@@ -82,6 +87,7 @@ namespace GestioHospitalaria.Controllers
             return View(Medicament);
         }
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Medicament p = _repository.GetMedicamentByID(id);
@@ -90,6 +96,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(Medicament Medicament)
         {
             try

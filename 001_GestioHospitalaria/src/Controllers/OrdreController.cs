@@ -24,12 +24,14 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
             return View("IndexListTest", _repository.GetAllOrdre());
         }
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -38,6 +40,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Ordre Ordre)
         {
             try
@@ -58,6 +61,7 @@ namespace GestioHospitalaria.Controllers
             return View(Ordre);
         }
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             var Ordre = _repository.GetOrdreByID(id);
@@ -67,6 +71,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(Ordre Ordre)
         {
             try
@@ -89,6 +94,7 @@ namespace GestioHospitalaria.Controllers
         }
 
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             var Ordre = _repository.GetOrdreByID(id);
@@ -99,6 +105,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(Ordre Ordre)
         {
             try

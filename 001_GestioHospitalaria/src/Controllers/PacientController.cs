@@ -23,12 +23,14 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
             return View("IndexListTest", _repository.GetAllPacient());
         }
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -37,6 +39,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Pacient Pacient)
         {
             try
@@ -58,6 +61,7 @@ namespace GestioHospitalaria.Controllers
         }
 
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Pacient Selected_Pacient = _repository.GetPacientByID(id);
@@ -68,6 +72,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(Pacient Pacient)
         {
             try
@@ -89,6 +94,7 @@ namespace GestioHospitalaria.Controllers
             return View(Pacient);
         }
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Pacient Selected_Pacient = _repository.GetPacientByID(id);
@@ -98,6 +104,7 @@ namespace GestioHospitalaria.Controllers
 
 
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(Pacient Pacient)
         {
             try

@@ -18,6 +18,7 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
 
+        [NonAction]
         public ViewResult IndexListTest() //start to accept repository strategy
         {
             ViewBag.Message = "Index List Test";
@@ -26,6 +27,7 @@ namespace GestioHospitalaria.Controllers
         }
 
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -35,6 +37,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken()]
+        [NonAction]
         public ActionResult CreateTest(Quirofan Quirofan)
         {
             try
@@ -56,6 +59,7 @@ namespace GestioHospitalaria.Controllers
             return View(Quirofan);
         }
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Quirofan Quirofan = _repository.GetQuirofanByID(id);
@@ -66,6 +70,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken()]
+        [NonAction]
         public ActionResult EditTest(Quirofan Quirofan)
         {
 
@@ -88,6 +93,7 @@ namespace GestioHospitalaria.Controllers
             return View(Quirofan);
         }
 
+         [NonAction]
          public ActionResult DeleteTest(int id)
          {
              Quirofan Quirofan = _repository.GetQuirofanByID(id);
@@ -96,6 +102,7 @@ namespace GestioHospitalaria.Controllers
          }
 
          [HttpPost]
+         [NonAction]
          public ActionResult DeleteTest(Quirofan Quirofan)
          {
              try

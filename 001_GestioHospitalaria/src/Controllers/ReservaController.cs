@@ -26,6 +26,7 @@ namespace GestioHospitalaria.Controllers
         /// <summary>
         /// Executa la consulta de totes les Reserves
         /// </summary>
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
@@ -35,6 +36,7 @@ namespace GestioHospitalaria.Controllers
         /// <summary>
         /// Obté la pàgina de creació d'una nova Reserva
         /// </summary>
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -46,6 +48,7 @@ namespace GestioHospitalaria.Controllers
         /// </summary>
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Reserva Reserva)
         {
             //Si les dades introduides són correctes
@@ -76,6 +79,7 @@ namespace GestioHospitalaria.Controllers
         /// <summary>
         /// Obté la pàgina d'edició d'una Reserva
         /// </summary>
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Reserva _reserva = _repository.GetReservaByID(id);
@@ -89,6 +93,7 @@ namespace GestioHospitalaria.Controllers
         /// </summary>
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(Reserva Reserva)
         {
             //Si les dades introduides són correctes
@@ -120,6 +125,7 @@ namespace GestioHospitalaria.Controllers
         /// <summary>
         /// Obté la pàgina d'eliminació d'una Reserva
         /// </summary>
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Reserva _reserva = _repository.GetReservaByID(id);
@@ -132,6 +138,7 @@ namespace GestioHospitalaria.Controllers
         /// Elimina una Reserva
         /// </summary>
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(Reserva Reserva)
         {
             //Si les dades introduides són correctes

@@ -21,6 +21,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         //GET:/TipusEmpleat/IndexListTest                                               CONSULTA TOTS ELS TIPUSEMPLEAT (LIST)
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
@@ -28,6 +29,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         //GET:/TipusEmpleat/CreateTest                                               CONSULTA CREACIO TIPUSEMPLEAT
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -37,6 +39,7 @@ namespace GestioHospitalaria.Controllers
         //Post: /TipusEmpleat/CreateTest                                             CREA TIPUSEMPLEAT
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(TipusEmpleat TipusEmpleat)
         {
             try
@@ -64,6 +67,7 @@ namespace GestioHospitalaria.Controllers
         
 
         //GET:/TipusEmpleat/EditTest/5                                               CONSULTA MODIFICACIO TIPUSEMPLEAT
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             TipusEmpleat TipusEmpleat = _repository.GetTipusEmpleatByID(id);
@@ -74,6 +78,7 @@ namespace GestioHospitalaria.Controllers
         //Post: /TipusEmpleat/EditTest/5                                             MODIFICA TipusEmpleat
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(TipusEmpleat TipusEmpleat)
         {
             try
@@ -105,6 +110,7 @@ namespace GestioHospitalaria.Controllers
 
 
         //GET:/TipusEmpleat/DeleteTest/5                                                CONSULTA ELIMINACIO TIPUSEMPLEAT
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             TipusEmpleat TipusEmpleat = _repository.GetTipusEmpleatByID(id);
@@ -114,6 +120,7 @@ namespace GestioHospitalaria.Controllers
 
         //POST: /TipusEmpleat/DeleteTest/5                                            ELIMINA TIPUSEMPLEAT
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(TipusEmpleat TipusEmpleat)
         {
             try

@@ -25,6 +25,7 @@ namespace GestioHospitalaria.Controllers
 
         //Test
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
@@ -34,6 +35,7 @@ namespace GestioHospitalaria.Controllers
 
         // GET CreateTest
 
+        [NonAction]
         public ActionResult CreateTest()
         {
 
@@ -47,6 +49,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(GestioHospitalaria.Models.TipusOrdre TipusOrdre)
         {
             try
@@ -72,6 +75,7 @@ namespace GestioHospitalaria.Controllers
 
         // GET: /TipusOrdre/EditTest/5
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
 
@@ -87,6 +91,7 @@ namespace GestioHospitalaria.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(GestioHospitalaria.Models.TipusOrdre TipusOrdre)
         {
             try
@@ -113,6 +118,7 @@ namespace GestioHospitalaria.Controllers
 
         // GET: /TipusOrdre/DeleteTest/5
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             GestioHospitalaria.Models.TipusOrdre Escola = _repository.GetTipusOrdreByID(id);
@@ -124,6 +130,7 @@ namespace GestioHospitalaria.Controllers
 
         // POST: /TipusOrdre/DeleteTest/5
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(GestioHospitalaria.Models.TipusOrdre TipusOrdre)
         {
             try

@@ -23,12 +23,14 @@ namespace GestioHospitalaria.Controllers
 
         #region Testing
 
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
             return View("IndexListTest", _repository.GetAllTractament());
         }
 
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -36,6 +38,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         [HttpPost, ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Tractament Tractament)
         {
             try
@@ -60,6 +63,7 @@ namespace GestioHospitalaria.Controllers
         //
         // GET: /Tractament/EditTest/5
 
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Tractament obj = _repository.GetTractamentByID(id);
@@ -71,6 +75,7 @@ namespace GestioHospitalaria.Controllers
         // POST: /Tractament/EditTest/5
 
         [HttpPost, ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult EditTest(Tractament Tractament)
         {
             try
@@ -96,6 +101,7 @@ namespace GestioHospitalaria.Controllers
         //
         // GET: /Tractament/DeleteTest/5
 
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Tractament obj = _repository.GetTractamentByID(id);
@@ -107,6 +113,7 @@ namespace GestioHospitalaria.Controllers
         // POST: /Tractament/DeleteTest/5
 
         [HttpPost, ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult DeleteTest(Tractament Tractament)
         {
             try

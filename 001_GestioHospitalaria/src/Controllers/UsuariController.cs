@@ -21,11 +21,13 @@ namespace GestioHospitalaria.Controllers
             _repository = repository;
         }
         //testing
+        [NonAction]
         public ViewResult IndexListTest()
         {
             ViewBag.Message = "Index List Test";
             return View("IndexListTest",_repository.GetAllUsuari());
         }
+        [NonAction]
         public ActionResult CreateTest()
         {
             ViewBag.Message = "Entrada Creació";
@@ -33,6 +35,7 @@ namespace GestioHospitalaria.Controllers
         }
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [NonAction]
         public ActionResult CreateTest(Usuari Usuari)
         {
             try
@@ -52,6 +55,7 @@ namespace GestioHospitalaria.Controllers
             ViewBag.Message = "Error en la creació";
             return View(Usuari);
         }
+        [NonAction]
         public ActionResult EditTest(int id)
         {
             Usuari Usuari = _repository.GetUsuariByID(id);
@@ -60,6 +64,7 @@ namespace GestioHospitalaria.Controllers
         }
         [ValidateAntiForgeryToken]
         [HttpPost]
+        [NonAction]
         public ActionResult EditTest(Usuari Usuari)
         {
             try
@@ -81,6 +86,7 @@ namespace GestioHospitalaria.Controllers
             ViewBag.Message = "Error en la Edició";
             return View(Usuari);
         }
+        [NonAction]
         public ActionResult DeleteTest(int id)
         {
             Usuari Usuari = _repository.GetUsuariByID(id);
@@ -89,6 +95,7 @@ namespace GestioHospitalaria.Controllers
         }
 
         [HttpPost]
+        [NonAction]
         public ActionResult DeleteTest(Usuari Usuari)
         {
             try
