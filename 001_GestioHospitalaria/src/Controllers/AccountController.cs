@@ -34,16 +34,16 @@ namespace GestioHospitalaria.Controllers
                         {
                             case 1:
                                 FormsAuthentication.SetAuthCookie(model.UserName, model.RememberMe);
-                                return RedirectToAction("Index", "HomeAdministrador", usuarioAutenticado);
+                                return RedirectToAction("Index", "HomeAdministrador");
                             case 2:
                                 FormsAuthentication.SetAuthCookie(model.UserName, model.RememberMe);
-                                return RedirectToAction("Index", "HomeMetge", usuarioAutenticado);
+                                return RedirectToAction("Index", "HomeMetge");
                             case 3:
                                 FormsAuthentication.SetAuthCookie(model.UserName, model.RememberMe);
-                                return RedirectToAction("Index", "HomeInfermera", usuarioAutenticado);
+                                return RedirectToAction("Index", "HomeInfermera");
                             case 4:
                                 FormsAuthentication.SetAuthCookie(model.UserName, model.RememberMe);
-                                return RedirectToAction("Index", "HomeRecepcionista", usuarioAutenticado);
+                                return RedirectToAction("Index", "HomeRecepcionista");
                             default:
                                 ModelState.AddModelError("", "El nom d'usuari o la contrasenya facilitada no és correcte.");
                                 break;
