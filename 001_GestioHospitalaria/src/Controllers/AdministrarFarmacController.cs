@@ -482,6 +482,10 @@ namespace GestioHospitalaria.Controllers
                     db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                     AdministrarFarmac administrarfarmac = db.AdministrarFarmac.Find(id);
+                    if (administrarfarmac == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.AdministrarFarmac.Remove(administrarfarmac);
                     db.SaveChanges();
                     return RedirectToAction("Index");

@@ -395,6 +395,10 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                 
                     Dosi dosi = db.Dosi.Find(id);
+                    if (dosi == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Dosi.Remove(dosi);
                     db.SaveChanges();
                     return RedirectToAction("Index");

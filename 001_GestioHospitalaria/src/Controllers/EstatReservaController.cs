@@ -369,6 +369,10 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     EstatReserva estatreserva = db.EstatReserva.Find(id);
+                    if (estatreserva == null)
+                    {
+                        return HttpNotFound();
+                    }
 
                     if (estatreserva.ID_EstatReserva > 3)
                     {

@@ -396,6 +396,10 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)(_repository)).getDB();
 
                     Frequencia frequencia = db.Frequencia.Find(id);
+                    if (frequencia == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Frequencia.Remove(frequencia);
                     db.SaveChanges();
                     return RedirectToAction("Index");

@@ -365,6 +365,10 @@ namespace GestioHospitalaria.Controllers
                 {
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     Habitacio habitacio = db.Habitacio.Find(id);
+                    if (habitacio == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Habitacio.Remove(habitacio);
                     db.SaveChanges();
                     return RedirectToAction("Index");

@@ -540,6 +540,10 @@ namespace GestioHospitalaria.Controllers
                 if (Auxiliar.Auxiliar.is_Authorized(Session, "4"))
                 {
                     Ingres ingres = db.Ingres.Find(id);
+                    if (ingres == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Ingres.Remove(ingres);
                     db.SaveChanges();
                     return RedirectToAction("Index");

@@ -353,6 +353,10 @@ namespace GestioHospitalaria.Controllers
                 {
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     Medicament Medicament = db.Medicament.Find(id);
+                    if (Medicament == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Medicament.Remove(Medicament);
                     db.SaveChanges();
                     return RedirectToAction("Index");

@@ -544,6 +544,10 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     Ordre ordre = db.Ordre.Find(id);
+                    if (ordre == null)
+                    {
+                        return HttpNotFound();
+                    }
 
                     if (!isInUse(ordre.ID_Ordre))
                     {

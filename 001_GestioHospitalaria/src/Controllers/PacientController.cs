@@ -415,6 +415,10 @@ namespace GestioHospitalaria.Controllers
                 {
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     GestioHospitalaria.Models.Pacient pacient = db.Pacient.Find(id);
+                    if (pacient == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Pacient.Remove(pacient);
                     db.SaveChanges();
                     return RedirectToAction("Index");

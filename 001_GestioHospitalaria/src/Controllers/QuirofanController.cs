@@ -361,6 +361,10 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     Quirofan quirofan = db.Quirofan.Find(id);
+                    if (quirofan == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Quirofan.Remove(quirofan);
                     try
                     {

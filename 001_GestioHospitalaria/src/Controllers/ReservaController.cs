@@ -535,6 +535,10 @@ namespace GestioHospitalaria.Controllers
                     //Cast de només l'objecte ModelRepository a la BBDD
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     Reserva reserva = db.Reserva.Find(id);
+                    if (reserva == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Reserva.Remove(reserva);
                     db.SaveChanges();
                     return RedirectToAction("Index");

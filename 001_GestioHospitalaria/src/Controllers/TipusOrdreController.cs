@@ -405,6 +405,10 @@ namespace GestioHospitalaria.Controllers
 
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     GestioHospitalaria.Models.TipusOrdre tipusordre = db.TipusOrdre.Find(id);
+                    if (tipusordre == null)
+                    {
+                        return HttpNotFound();
+                    }
                     if (tipusordre.ID_TipusOrdre > 2)
                     {
                         db.TipusOrdre.Remove(tipusordre);

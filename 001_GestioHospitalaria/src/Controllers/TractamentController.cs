@@ -525,6 +525,10 @@ namespace GestioHospitalaria.Controllers
 
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     Tractament tractament = db.Tractament.Find(id);
+                    if (tractament == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Tractament.Remove(tractament);
                     db.SaveChanges();
                     return RedirectToAction("Index");

@@ -367,6 +367,10 @@ namespace GestioHospitalaria.Controllers
                 {
                 db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                 Usuari usuari = db.Usuari.Find(id);
+                if (usuari == null)
+                {
+                    return HttpNotFound();
+                }
                 if (usuari.ID_Usuari != 1)
                 {
                     db.Usuari.Remove(usuari);
