@@ -510,11 +510,11 @@ namespace GestioHospitalaria.Controllers
                 db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                 db.Dispose();
-                base.Dispose(disposing);
             }
             catch
             {
             }
+            base.Dispose(disposing);
         }
 
         public String tractamentOK(AdministrarFarmac administrarfarmac)

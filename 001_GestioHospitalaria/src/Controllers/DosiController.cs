@@ -422,9 +422,9 @@ namespace GestioHospitalaria.Controllers
             {
                 db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                 db.Dispose();
-                base.Dispose(disposing);
             }
             catch { }
+            base.Dispose(disposing);
         }
     }
 }

@@ -405,9 +405,9 @@ namespace GestioHospitalaria.Controllers
             {
                 db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                 db.Dispose();
-                base.Dispose(disposing);
             }
             catch (Exception) { }
+            base.Dispose(disposing);
         }
     }
 }

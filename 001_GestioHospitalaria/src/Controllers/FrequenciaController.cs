@@ -422,11 +422,11 @@ namespace GestioHospitalaria.Controllers
             {
                 db = ((EntityGestioHospitalariaManagerRepository)(_repository)).getDB();
                 db.Dispose();
-                base.Dispose(disposing);
             }
             catch
             {
             }
+            base.Dispose(disposing);
         }
     }
 }

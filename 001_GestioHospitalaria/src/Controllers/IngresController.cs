@@ -596,10 +596,10 @@ namespace GestioHospitalaria.Controllers
             {
                 db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                 db.Dispose();
-                base.Dispose(disposing);
             }
             catch
             { }
+            base.Dispose(disposing);
         }
     }
 }

@@ -559,9 +559,9 @@ namespace GestioHospitalaria.Controllers
                 //Cast de només l'objecte ModelRepository a la BBDD
                 db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                 db.Dispose();
-                base.Dispose(disposing);
             }
             catch { }
+            base.Dispose(disposing);
         }
     }
 }

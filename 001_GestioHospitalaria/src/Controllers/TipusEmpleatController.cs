@@ -464,12 +464,12 @@ namespace GestioHospitalaria.Controllers
                 db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                 db.Dispose();
-                base.Dispose(disposing);
             }
             catch
             {
 
             }
+            base.Dispose(disposing);
             
 
         }

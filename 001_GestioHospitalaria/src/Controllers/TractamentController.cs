@@ -552,12 +552,12 @@ namespace GestioHospitalaria.Controllers
             {
                 db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                 db.Dispose();
-                base.Dispose(disposing);
             }
             catch
             {
 
             }
+            base.Dispose(disposing);
 
         }
     }
