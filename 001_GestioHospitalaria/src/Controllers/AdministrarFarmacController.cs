@@ -152,7 +152,7 @@ namespace GestioHospitalaria.Controllers
                     db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
                     var administrarFarmac = db.AdministrarFarmac.Include(a => a.Dosi).Include(a => a.Habitacio).Include(a => a.Medicament).Include(a => a.Usuari);
 
                     if (searchString != null)

@@ -138,7 +138,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                    
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var Dosi = from s in db.Dosi
                                    select s;

@@ -116,7 +116,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var query = from s in db.EstatReserva
                                 select s;

@@ -141,7 +141,7 @@ namespace GestioHospitalaria.Controllers
                 {
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var Habitacio = from s1 in db.Habitacio
                                     select s1;

@@ -152,7 +152,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var ingress = db.Ingres.Include(i => i.Habitacio).Include(i => i.Ordre)
                         .Include(i => i.Usuari);
@@ -227,7 +227,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var ingress = db.Ingres.Include(i => i.Habitacio).Include(i => i.Ordre)
                         .Include(i => i.Usuari);

@@ -137,7 +137,7 @@ namespace GestioHospitalaria.Controllers
 
                     ViewBag.CurrentSort = sortOrder;
 
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var Ordre = db.Ordre.Include(o => o.TipusOrdre).Include(o => o.Pacient).Include(o => o.Usuari);
 
@@ -203,7 +203,7 @@ namespace GestioHospitalaria.Controllers
 
                     ViewBag.CurrentSort = sortOrder;
 
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
                    
                     var Ordre = db.Ordre.Where(o => !db.Ingres.Any(i => o.ID_Ordre == i.ID_Ordre)).Where(o => o.ID_TipusOrdre == 1 && o.ID_Pacient == id);
                     
@@ -256,7 +256,7 @@ namespace GestioHospitalaria.Controllers
 
                     ViewBag.CurrentSort = sortOrder;
 
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
                     var Ordre = db.Ordre.Where(o => !db.Reserva.Any(r => o.ID_Ordre == r.ID_Ordre)).Where(o => o.ID_TipusOrdre == 2 && o.ID_Pacient == id);
                     
 

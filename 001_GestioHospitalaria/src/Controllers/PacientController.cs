@@ -145,7 +145,7 @@ namespace GestioHospitalaria.Controllers
                     ViewBag.CurrentSort = sortOrder;
 
                     ViewBag.Direccio = Auxiliar.Auxiliar.setDireccio(Session);
-                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var pacients = from s in db.Pacient
                                    select s;

@@ -176,7 +176,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var reserva = (from r
                                   in db.Reserva.Include(r => r.EstatReserva).Include(r => r.Ordre).Include(r => r.Quirofan).Include(r => r.Usuari)

@@ -158,7 +158,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var TipusEmpleatlist = db.TipusEmpleat.Select(s => s);
 

@@ -148,7 +148,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? sortOrder : "";
+                    ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var tractament = db.Tractament.Include(t => t.Dosi).Include(t => t.Frequencia).Include(t => t.Medicament).Include(t => t.Pacient).Include(t => t.Usuari);
 

@@ -124,7 +124,7 @@ namespace GestioHospitalaria.Controllers
                 {
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
                     ViewBag.CurrentSort = sortOrder;
-                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : "";
+                    ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var usuari = from u in db.Usuari.Include(u => u.TipusEmpleat)
                                  select u;
