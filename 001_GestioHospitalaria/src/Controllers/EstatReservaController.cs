@@ -307,7 +307,8 @@ namespace GestioHospitalaria.Controllers
                     }
                     else
                     {
-                        ModelState.AddModelError("", "No es pot modificar una dada reservada del sistema");
+                        if (estatReserva.ID_EstatReserva <= 3)
+                            ModelState.AddModelError("", "No es pot modificar una dada reservada del sistema");
                         return View(estatReserva);
                     }
                 }

@@ -359,7 +359,8 @@ namespace GestioHospitalaria.Controllers
 
                     else
                     {
-                        ModelState.AddModelError("", "No es pot modificar una dada reservada del sistema");
+                        if (tipusempleat.ID_TipusEmpleat <= 4)
+                            ModelState.AddModelError("", "No es pot modificar una dada reservada del sistema");
                         return View(tipusempleat);
                     }
                 }

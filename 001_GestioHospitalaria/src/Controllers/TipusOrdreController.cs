@@ -352,7 +352,8 @@ namespace GestioHospitalaria.Controllers
                         return RedirectToAction("Index");
                     }
 
-                    ModelState.AddModelError("", "No es pot modificar una dada reservada del sistema");
+                    if (tipusordre.ID_TipusOrdre <= 2)
+                        ModelState.AddModelError("", "No es pot modificar una dada reservada del sistema");
                     return View(tipusordre);
                 }
                 else { return RedirectToAction("Logout", "Account"); }
