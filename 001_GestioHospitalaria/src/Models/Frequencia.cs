@@ -44,7 +44,7 @@ namespace GestioHospitalaria.Models
             set { dies = value; }
         }
         
-        [Range(0, 59, ErrorMessage = "El valor de {0} ha d'estat compres entre 0 i 59")]
+        [Range(0, 23, ErrorMessage = "El valor de {0} ha d'estat compres entre 0 i 23")]
         [Required(ErrorMessage = "El camp {0} és obligatori")]
         public int Hores 
         {
