@@ -49,7 +49,8 @@ namespace GestioHospitalaria.Auxiliar
             connection.Open();
             var selectSql = consultaSql;
             var selectCommand = new SQLiteCommand(selectSql, connection); 
-            var reader = selectCommand.ExecuteReader();
+            // Closing the reader closes its connection too.
+            var reader = selectCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
             return reader;
         }
 

@@ -38,8 +38,10 @@ namespace GestioHospitalaria.Models
         public Usuari IsValidEntity(String _NomUsuari, String _pwd)
         {
             _pwd = Auxiliar.Auxiliar.EncodeMD5(_pwd);
-            db = new BD_GestioHospitalariaEntities();
-            return (from u in db.Usuari where u.NomUsuari == _NomUsuari && u.Contrasenya == _pwd select u).FirstOrDefault();
+            using (db = new BD_GestioHospitalariaEntities())
+            {
+                return (from u in db.Usuari where u.NomUsuari == _NomUsuari && u.Contrasenya == _pwd select u).FirstOrDefault();
+            }
         }
     }
 }

@@ -101,9 +101,11 @@ namespace GestioHospitalaria.Models
                         cmd.Parameters.AddWithValue("@NomUsuari", _NomUsuari ?? "");
                         cmd.Parameters.AddWithValue("@Contrasenya", Auxiliar.Auxiliar.EncodeMD5(_pwd) ?? "");
                         dr = cmd.ExecuteReader();
+                        conn.Close();
                     }
                     return resultat;
                 }
+                conn.Close();
                 return null;
             }
             return null;
@@ -135,8 +137,10 @@ namespace GestioHospitalaria.Models
                         db.Entry(resultat).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                     }
+                    db.Dispose();
                     return resultat;
                 }
+                db.Dispose();
                 return null;
             }
             return null;
