@@ -55,6 +55,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_Dosi);
@@ -68,6 +69,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             // The same sql string is reused, so this checks that exactly the row created above was
             // removed.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

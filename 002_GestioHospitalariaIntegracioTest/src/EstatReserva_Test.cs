@@ -52,6 +52,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_EstatReserva);
@@ -64,6 +65,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             // The reused sql string makes this check the same row that Create produced.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

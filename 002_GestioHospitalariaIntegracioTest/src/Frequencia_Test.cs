@@ -50,6 +50,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_Frequencia);
@@ -63,6 +64,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             // The earlier sql string is reused, so this confirms that the created row itself was
             // removed.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

@@ -50,6 +50,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_Habitacio);
@@ -61,6 +62,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             // Reusing the sql string ties this check to the row that Create produced.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

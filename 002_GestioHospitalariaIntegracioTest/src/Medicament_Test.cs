@@ -51,6 +51,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_Medicament);
@@ -62,6 +63,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             // The same sql string is used, so this checks that the created row is no longer there.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

@@ -58,6 +58,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_Ordre);
@@ -69,6 +70,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             // The reused query confirms that exactly the created Ordre was removed.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

@@ -49,6 +49,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_Quirofan);
@@ -60,6 +61,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             // The reused sql string confirms that the created row was removed.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

@@ -27,6 +27,14 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             return controller;
         }
 
+        private static bool Existeix(string sql)
+        {
+            using (var registres = Auxiliar.Auxiliar.findRecord(sql))
+            {
+                return registres.HasRows;
+            }
+        }
+
         private static AdministrarFarmac Administracio(int habitacio, DateTime dataHora)
         {
             return new AdministrarFarmac { ID_Habitacio = habitacio, ID_Medicament = 1, ID_Dosi = 1, ID_Usuari = 1, DataHora = dataHora };
@@ -56,7 +64,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             var administracio = Administracio(1, new DateTime(2026, 1, 2, 0, 0, 0));
             var result = (RedirectToRouteResult)controller.Create(administracio);
             Assert.AreEqual("Index", result.RouteValues["action"]);
-            Assert.IsTrue(Auxiliar.Auxiliar.findRecord("Select * from AdministrarFarmac where ID_AdministrarFarmac=" + administracio.ID_AdministrarFarmac).HasRows);
+            Assert.IsTrue(Existeix("Select * from AdministrarFarmac where ID_AdministrarFarmac=" + administracio.ID_AdministrarFarmac));
             controller.DeleteConfirmed(administracio.ID_AdministrarFarmac);
         }
 
@@ -69,7 +77,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             var result = (ViewResult)controller.Create(segon);
 
             Assert.AreEqual("El pacient ja es troba ingressat", result.ViewData.ModelState[""].Errors[0].ErrorMessage);
-            Assert.IsFalse(Auxiliar.Auxiliar.findRecord("Select * from Ingres where ID_Ordre=1 and ID_Habitacio=2").HasRows);
+            Assert.IsFalse(Existeix("Select * from Ingres where ID_Ordre=1 and ID_Habitacio=2"));
         }
 
         [TestMethod]
@@ -99,7 +107,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             Assert.AreEqual("No es pot modificar el registre, està en us", edit.ViewData.ModelState[""].Errors[0].ErrorMessage);
             Assert.AreEqual("No es pot eliminar el registre, està en us", delete.ViewData.ModelState[""].Errors.Last().ErrorMessage);
-            Assert.IsTrue(Auxiliar.Auxiliar.findRecord("Select * from Ordre where ID_Ordre=1 and Durada=24").HasRows);
+            Assert.IsTrue(Existeix("Select * from Ordre where ID_Ordre=1 and Durada=24"));
         }
 
         [TestMethod]
@@ -127,7 +135,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
                 DataHoraInici = new DateTime(2026, 1, 5, 9, 0, 0), DataHoraFi = new DateTime(2026, 1, 5, 12, 0, 0) };
             var result = (RedirectToRouteResult)controller.Create(reserva);
             Assert.AreEqual("Index", result.RouteValues["action"]);
-            Assert.IsTrue(Auxiliar.Auxiliar.findRecord("Select * from Reserva where ID_Ordre=3").HasRows);
+            Assert.IsTrue(Existeix("Select * from Reserva where ID_Ordre=3"));
             controller.DeleteConfirmed(reserva.ID_Reserva);
         }
 
@@ -179,7 +187,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             controller.Edit(administrador);
 
-            Assert.IsTrue(Auxiliar.Auxiliar.findRecord("Select * from Usuari where ID_Usuari=1 and ID_TipusEmpleat=1 and NomUsuari='Administrador' and Nom='Editat'").HasRows);
+            Assert.IsTrue(Existeix("Select * from Usuari where ID_Usuari=1 and ID_TipusEmpleat=1 and NomUsuari='Administrador' and Nom='Editat'"));
         }
     }
 }

@@ -49,6 +49,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_TipusOrdre);
@@ -60,6 +61,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             // Reusing the sql string makes this check the same row that Create produced.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

@@ -62,6 +62,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
             
             //Operació Esborrar
             result = (RedirectToRouteResult)controller.DeleteConfirmed(n.ID_Tractament);
@@ -73,6 +74,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             
             // The reused query confirms that exactly the created Tractament was removed.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
         }
     }
 }

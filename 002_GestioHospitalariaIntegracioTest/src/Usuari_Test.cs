@@ -12,7 +12,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 {
     /// <summary>
     /// The create and delete steps are split into two tests that share a row: DeleteUser finds the
-    /// user left behind by CreateUser.
+    /// user left behind by CreateUser, or makes it through CreateUser when that has not run first.
     /// </summary>
     [TestClass]
     public class Usuari_Test
@@ -53,11 +53,12 @@ namespace GestioHospitalaria.Integracio.Test.Tests
 
             Assert.AreEqual("Index", result.RouteValues["action"]);
             Assert.AreEqual(true, registres.HasRows);
+            registres.Close();
         }
 
         /// <summary>
-        /// This test depends on the ProvaTest001 user already existing, so it must run after
-        /// CreateUser.
+        /// This test deletes the ProvaTest001 user; when CreateUser has not left it (MSTest keeps no
+        /// order between tests), it makes it through CreateUser first.
         /// </summary>
         [TestMethod]
         public void DeleteUser()
@@ -72,14 +73,22 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             SQLiteDataReader registres;
             // The query uses the same name and MD5 password that CreateUser wrote.
             registres = Auxiliar.Auxiliar.findRecord(sql);
+            if (!registres.HasRows)
+            {
+                registres.Close();
+                CreateUser();
+                registres = Auxiliar.Auxiliar.findRecord(sql);
+            }
             //Creant un Mock Session
             controller.HttpContext.Session["IDTipusEmpleat"] = 1;
             // Read moves the reader to the first row; if there is no matching row, reading
             // ID_Usuari below throws.
             registres.Read();
+            int idUsuari = Convert.ToInt32(registres["ID_Usuari"].ToString());
+            registres.Close();
 
             //Operació Esborrar
-            RedirectToRouteResult result = (RedirectToRouteResult)controller.DeleteConfirmed(Convert.ToInt32(registres["ID_Usuari"].ToString()));
+            RedirectToRouteResult result = (RedirectToRouteResult)controller.DeleteConfirmed(idUsuari);
             Assert.AreEqual("Index", result.RouteValues["action"]);
 
             //Comprovant element esborrat
@@ -87,6 +96,7 @@ namespace GestioHospitalaria.Integracio.Test.Tests
             // Running the query again confirms that no user with this name and password hash
             // remains.
             Assert.AreEqual(false, registres.HasRows);
+            registres.Close();
 
         }
 
