@@ -236,9 +236,8 @@ namespace GestioHospitalaria.Tests.Controllers
             var TestEditGET = controller.Edit(0) as RedirectToRouteResult;
             var TestEditPOST = controller.Edit(administrarfarmac) as RedirectToRouteResult;
             var TestDeleteGET = controller.Delete(0) as RedirectToRouteResult;
-            // The POST overload of Delete takes the key, not the entity, so the ID from the
-            // fixture is passed here.
-            var TestDeletePOST = controller.Delete(administrarfarmac.ID_AdministrarFarmac) as RedirectToRouteResult;
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            var TestDeletePOST = controller.DeleteConfirmed(administrarfarmac.ID_AdministrarFarmac) as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", TestManteniment.RouteValues["action"]);
             Assert.AreEqual("Logout", TestDetails.RouteValues["action"]);
@@ -295,7 +294,7 @@ namespace GestioHospitalaria.Tests.Controllers
             var TestDeleteGET = controller.Delete(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestDeleteGET.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
-            var TestDeletePOST = controller.Delete(administrarfarmac.ID_AdministrarFarmac) as RedirectToRouteResult;
+            var TestDeletePOST = controller.DeleteConfirmed(administrarfarmac.ID_AdministrarFarmac) as RedirectToRouteResult;
             Assert.AreEqual("Logout", TestDeletePOST.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.ControllerContext.HttpContext.Session["ErrorMes"]);
 

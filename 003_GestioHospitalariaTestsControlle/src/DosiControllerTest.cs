@@ -307,9 +307,8 @@ namespace GestioHospitalaria.Tests.Controllers
             RedirectToRouteResult result6 = controller.Delete(0)
                 as RedirectToRouteResult;
 
-            // This call uses the integer overload with the dose's ID, not the Dosi overload used
-            // by the DeleteTest checks.
-            RedirectToRouteResult result7 = controller.Delete(dosi.ID_Dosi)
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            RedirectToRouteResult result7 = controller.DeleteConfirmed(dosi.ID_Dosi)
                 as RedirectToRouteResult;
             // Assert
             Assert.AreEqual("Logout", result.RouteValues["action"]);
@@ -386,7 +385,7 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
 
-            RedirectToRouteResult result7 = controller.Delete(dosi.ID_Dosi)
+            RedirectToRouteResult result7 = controller.DeleteConfirmed(dosi.ID_Dosi)
                 as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result7.RouteValues["action"]);

@@ -309,9 +309,8 @@ namespace GestioHospitalaria.Tests.Controllers
             var result5 = (RedirectToRouteResult)controller.Edit(0);
             var result6 = (RedirectToRouteResult)controller.Edit(A);
             var result8 = (RedirectToRouteResult)controller.Delete(0);
-            // The POST delete takes the id, not the entity, so the id of the same fixture is
-            // passed here.
-            var result9 = (RedirectToRouteResult)controller.Delete(A.ID_EstatReserva);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            var result9 = (RedirectToRouteResult)controller.DeleteConfirmed(A.ID_EstatReserva);
             //assert 
            
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
@@ -367,7 +366,7 @@ namespace GestioHospitalaria.Tests.Controllers
             var result8 = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", result8.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
-            var result9 = (RedirectToRouteResult)controller.Delete(A.ID_EstatReserva);
+            var result9 = (RedirectToRouteResult)controller.DeleteConfirmed(A.ID_EstatReserva);
             Assert.AreEqual("Logout", result9.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 

@@ -272,9 +272,8 @@ namespace GestioHospitalaria.Tests.Controllers
             var result4 = controller.Edit(0) as RedirectToRouteResult;
             var result5 = controller.Edit(Frequencia) as RedirectToRouteResult;
             var result9 = controller.Delete(0) as RedirectToRouteResult;
-            // Delete with an id goes through the same role check as the Get overload; both calls
-            // must return Logout.
-            var result8 = controller.Delete(Frequencia.ID_Frequencia) as RedirectToRouteResult;
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            var result8 = controller.DeleteConfirmed(Frequencia.ID_Frequencia) as RedirectToRouteResult;
 
             Assert.AreEqual("Logout", result.RouteValues["action"]);
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
@@ -323,7 +322,7 @@ namespace GestioHospitalaria.Tests.Controllers
             var result91 = controller.Delete(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result91.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
-            var result81 = controller.Delete(Frequencia.ID_Frequencia) as RedirectToRouteResult;
+            var result81 = controller.DeleteConfirmed(Frequencia.ID_Frequencia) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result81.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 

@@ -293,9 +293,8 @@ namespace GestioHospitalaria.Tests.Controllers
             RedirectToRouteResult Res4 = (RedirectToRouteResult)controller.Edit(0);
             RedirectToRouteResult Res5 = (RedirectToRouteResult)controller.Edit(TempObject);
             RedirectToRouteResult Res6 = (RedirectToRouteResult)controller.Delete(0);
-            // Delete takes the room's ID here, so this calls the post overload when that overload
-            // is keyed by ID.
-            RedirectToRouteResult Res7 = (RedirectToRouteResult)controller.Delete(TempObject.ID_Habitacio);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            RedirectToRouteResult Res7 = (RedirectToRouteResult)controller.DeleteConfirmed(TempObject.ID_Habitacio);
 
             // assert
             Assert.AreEqual("Logout", Res.RouteValues["action"]);
@@ -363,7 +362,7 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual("Logout", Res6.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
-            RedirectToRouteResult Res7 = (RedirectToRouteResult)controller.Delete(TempObject.ID_Habitacio);
+            RedirectToRouteResult Res7 = (RedirectToRouteResult)controller.DeleteConfirmed(TempObject.ID_Habitacio);
 
             Assert.AreEqual("Logout", Res7.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);

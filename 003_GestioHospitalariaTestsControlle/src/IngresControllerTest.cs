@@ -297,9 +297,8 @@ namespace GestioHospitalaria.Tests.Controllers
             RedirectToRouteResult result6 = (RedirectToRouteResult) controller.Edit(0); 
             RedirectToRouteResult result7 = (RedirectToRouteResult) controller.Edit(ingres); 
             RedirectToRouteResult result8 = (RedirectToRouteResult) controller.Delete(0);
-            // ingres.ID_Ingres comes from GetIngresID_1, so this calls the delete overload with
-            // the id of that fixture.
-            RedirectToRouteResult result9 = (RedirectToRouteResult) controller.Delete(ingres.ID_Ingres);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            RedirectToRouteResult result9 = (RedirectToRouteResult) controller.DeleteConfirmed(ingres.ID_Ingres);
             
             //Assert
             Assert.AreEqual( "Logout", result1.RouteValues[ "action" ] ); 
@@ -365,7 +364,7 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual( "Logout", result8.RouteValues[ "action" ] ); 
             Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] ); 
 
-            RedirectToRouteResult result9 = (RedirectToRouteResult) controller.Delete(ingres.ID_Ingres);
+            RedirectToRouteResult result9 = (RedirectToRouteResult) controller.DeleteConfirmed(ingres.ID_Ingres);
             Assert.AreEqual( "Logout", result9.RouteValues[ "action" ] );
             Assert.AreEqual( "Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"] ); 
 

@@ -324,9 +324,8 @@ namespace GestioHospitalaria.Tests.Controllers
             RedirectToRouteResult ResultEdit = (RedirectToRouteResult)pc.Edit(0);
             RedirectToRouteResult ResultEditPost = (RedirectToRouteResult)pc.Edit(bp);
             RedirectToRouteResult ResultDelete = (RedirectToRouteResult)pc.Delete(0);
-            // The confirmed delete is called with an int id like Delete(0), so it binds to the
-            // same overload; only the value differs.
-            RedirectToRouteResult ResultDeleteConfirmed = (RedirectToRouteResult)pc.Delete(bp.ID_Medicament);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            RedirectToRouteResult ResultDeleteConfirmed = (RedirectToRouteResult)pc.DeleteConfirmed(bp.ID_Medicament);
 
 
             //Assert
@@ -389,7 +388,7 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual("Logout", ResultDelete.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
 
-            RedirectToRouteResult ResultDeleteConfirmed = (RedirectToRouteResult)pc.Delete(bp.ID_Medicament);
+            RedirectToRouteResult ResultDeleteConfirmed = (RedirectToRouteResult)pc.DeleteConfirmed(bp.ID_Medicament);
             Assert.AreEqual("Logout", ResultDeleteConfirmed.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", pc.HttpContext.Session["ErrorMes"]);
         }

@@ -310,9 +310,8 @@ namespace GestioHospitalaria.Tests.Controllers
             var redirecEditOrdre = controller.Edit(newData) as RedirectToRouteResult;
 
             var redirecDelete = controller.Delete(0) as RedirectToRouteResult;
-            // Delete is called once with an id and once with the order's ID_Ordre. Both are
-            // expected to be refused by the role check.
-            var redirecDeleteOrdre = controller.Delete(newData.ID_Ordre) as RedirectToRouteResult;
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            var redirecDeleteOrdre = controller.DeleteConfirmed(newData.ID_Ordre) as RedirectToRouteResult;
 
 
             // Assert
@@ -383,12 +382,13 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual("Logout", redirecDelete.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
-            var redirecDeleteOrdre = controller.Delete(newData.ID_Ordre) as RedirectToRouteResult;
+            var redirecDeleteOrdre = controller.DeleteConfirmed(newData.ID_Ordre) as RedirectToRouteResult;
             Assert.AreEqual("Logout", redirecDeleteOrdre.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
         }
 
+        [TestMethod]
         public void Ask_For_UserSessionOKAndErrorEntityGestioHospitalariaManagerRepository_OrdreHospitalitzacioAndOrdreOperacio()
         {
             //Arrange

@@ -286,9 +286,8 @@ namespace GestioHospitalaria.Tests.Controllers {
             var editUS = (RedirectToRouteResult)controller.Edit(0);
             var editPacientUS = (RedirectToRouteResult)controller.Edit(newPacient);
             var deleteUS = (RedirectToRouteResult)controller.Delete(0);
-            // Delete is called with both 0 and the patient ID, so both calls hit the same int
-            // overload. Each result is checked separately.
-            var deleteWithParamUS = (RedirectToRouteResult)controller.Delete(newPacient.ID_Pacient);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            var deleteWithParamUS = (RedirectToRouteResult)controller.DeleteConfirmed(newPacient.ID_Pacient);
             
             Assert.AreEqual("Logout", indexUS.RouteValues["action"]);
             Assert.AreEqual("Logout", detailsUS.RouteValues["action"]);
@@ -354,7 +353,7 @@ namespace GestioHospitalaria.Tests.Controllers {
             Assert.AreEqual("Logout", deleteUS.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
-            var deleteWithParamUS = (RedirectToRouteResult)controller.Delete(newPacient.ID_Pacient);
+            var deleteWithParamUS = (RedirectToRouteResult)controller.DeleteConfirmed(newPacient.ID_Pacient);
             Assert.AreEqual("Logout", deleteWithParamUS.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 

@@ -280,9 +280,8 @@ namespace GestioHospitalaria.Tests.Controllers
             RedirectToRouteResult result5 = (RedirectToRouteResult)controller.Edit(0);
             RedirectToRouteResult result6 = (RedirectToRouteResult)controller.Edit(testQ1);
             RedirectToRouteResult result7 = (RedirectToRouteResult)controller.Delete(0);
-            // This passes the room's ID rather than the entity, so it calls the same int overload
-            // as the Delete(0) call above.
-            RedirectToRouteResult result8 = (RedirectToRouteResult)controller.Delete(testQ1.ID_Quirofan);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            RedirectToRouteResult result8 = (RedirectToRouteResult)controller.DeleteConfirmed(testQ1.ID_Quirofan);
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
             Assert.AreEqual("Logout", result2.RouteValues["action"]);
             Assert.AreEqual("Logout", result3.RouteValues["action"]);
@@ -328,7 +327,7 @@ namespace GestioHospitalaria.Tests.Controllers
             RedirectToRouteResult result7 = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", result7.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
-            RedirectToRouteResult result8 = (RedirectToRouteResult)controller.Delete(testQ1.ID_Quirofan);
+            RedirectToRouteResult result8 = (RedirectToRouteResult)controller.DeleteConfirmed(testQ1.ID_Quirofan);
             Assert.AreEqual("Logout", result8.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }

@@ -257,9 +257,8 @@ namespace GestioHospitalaria.Tests.Controllers
            RedirectToRouteResult result5 = (RedirectToRouteResult)controller.Edit(0);
            RedirectToRouteResult result5_1 = (RedirectToRouteResult)controller.Edit(valid1);
            RedirectToRouteResult result7 = (RedirectToRouteResult)controller.Delete(0);
-           // Delete is called with an ID here, so it is the ID-taking overload and not the
-           // Delete(0) GET above.
-           RedirectToRouteResult result7_1 = (RedirectToRouteResult)controller.Delete(valid1.ID_Reserva);
+           // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+           RedirectToRouteResult result7_1 = (RedirectToRouteResult)controller.DeleteConfirmed(valid1.ID_Reserva);
 
            Assert.AreEqual("Logout", result1.RouteValues["action"]);
            Assert.AreEqual("Logout", result2.RouteValues["action"]);
@@ -323,7 +322,7 @@ namespace GestioHospitalaria.Tests.Controllers
            Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);
 
-           RedirectToRouteResult result7_1 = (RedirectToRouteResult)controller.Delete(valid1.ID_Reserva);
+           RedirectToRouteResult result7_1 = (RedirectToRouteResult)controller.DeleteConfirmed(valid1.ID_Reserva);
            Assert.AreEqual("Logout", result7_1.RouteValues["action"]);
            Assert.AreEqual("Specified cast is not valid.",
             controller.HttpContext.Session["ErrorMes"]);

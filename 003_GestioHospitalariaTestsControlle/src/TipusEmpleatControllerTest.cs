@@ -404,9 +404,8 @@ namespace GestioHospitalaria.Tests.Controllers
             var result5 = (RedirectToRouteResult)controller.Edit(0);
             var result6 = (RedirectToRouteResult)controller.Edit(p);
             var result7 = (RedirectToRouteResult)controller.Delete(0);
-            // Delete is called with the ID, not the object, so this reaches the overload that
-            // takes an int, whereas DeleteTest uses the one that takes a TipusEmpleat.
-            var result8 = (RedirectToRouteResult)controller.Delete(p.ID_TipusEmpleat);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            var result8 = (RedirectToRouteResult)controller.DeleteConfirmed(p.ID_TipusEmpleat);
 
             // Assert
             Assert.AreEqual("Logout", result1.RouteValues["action"]);
@@ -474,7 +473,7 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual("Logout", result7.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
-            var result8 = (RedirectToRouteResult)controller.Delete(p.ID_TipusEmpleat);
+            var result8 = (RedirectToRouteResult)controller.DeleteConfirmed(p.ID_TipusEmpleat);
             Assert.AreEqual("Logout", result8.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }

@@ -281,8 +281,8 @@ namespace GestioHospitalaria.Tests.Controllers
             RedirectToRouteResult result9 = (RedirectToRouteResult)controller.Edit(elementOK);
 
             RedirectToRouteResult result11  = (RedirectToRouteResult)controller.Delete(0);
-            // This call passes an int ID, so it selects the same overload as Delete(0).
-            RedirectToRouteResult result12 = (RedirectToRouteResult)controller.Delete(elementOK.ID_TipusOrdre);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            RedirectToRouteResult result12 = (RedirectToRouteResult)controller.DeleteConfirmed(elementOK.ID_TipusOrdre);
 
             // assert
             
@@ -345,7 +345,7 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual("Logout", result11.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
-            RedirectToRouteResult result12 = (RedirectToRouteResult)controller.Delete(elementOK.ID_TipusOrdre);
+            RedirectToRouteResult result12 = (RedirectToRouteResult)controller.DeleteConfirmed(elementOK.ID_TipusOrdre);
             Assert.AreEqual("Logout", result12.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }

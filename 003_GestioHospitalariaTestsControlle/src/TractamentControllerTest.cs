@@ -275,9 +275,8 @@ namespace GestioHospitalaria.Tests.Controllers
             result = controller.Delete(0) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result.RouteValues["action"]);
 
-            // Delete with an int is the confirmation POST; passing the item's ID distinguishes it
-            // from the GET call with 0 above.
-            result = controller.Delete(i.ID_Tractament) as RedirectToRouteResult;
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            result = controller.DeleteConfirmed(i.ID_Tractament) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result.RouteValues["action"]);
         }
 
@@ -328,7 +327,7 @@ namespace GestioHospitalaria.Tests.Controllers
             Assert.AreEqual("Logout", result.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
 
-            result = controller.Delete(i.ID_Tractament) as RedirectToRouteResult;
+            result = controller.DeleteConfirmed(i.ID_Tractament) as RedirectToRouteResult;
             Assert.AreEqual("Logout", result.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }

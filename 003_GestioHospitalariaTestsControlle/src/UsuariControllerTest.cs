@@ -241,9 +241,8 @@ namespace GestioHospitalaria.Tests.Controllers
             var rtr_Edit = (RedirectToRouteResult)controller.Edit(0);
             var rtr_Edit_Usuari = (RedirectToRouteResult)controller.Edit(testObject);
             var rtr_Delete = (RedirectToRouteResult)controller.Delete(0);
-            // Deleting by the test user's ID must also be refused; this call and Delete(0)
-            // together cover both ID values the test uses.
-            var rtr_Delete_Consiergeria = (RedirectToRouteResult)controller.Delete(testObject.ID_Usuari);
+            // DeleteConfirmed is the POST of Delete, and it must refuse the session too.
+            var rtr_Delete_Consiergeria = (RedirectToRouteResult)controller.DeleteConfirmed(testObject.ID_Usuari);
 
             Assert.AreEqual("Logout", result.RouteValues["action"]);
             Assert.AreEqual("Logout", rtr_Details.RouteValues["action"]);
@@ -293,7 +292,7 @@ namespace GestioHospitalaria.Tests.Controllers
             var rtr_Delete = (RedirectToRouteResult)controller.Delete(0);
             Assert.AreEqual("Logout", rtr_Delete.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
-            var rtr_Delete_Consiergeria = (RedirectToRouteResult)controller.Delete(testObject.ID_Usuari);
+            var rtr_Delete_Consiergeria = (RedirectToRouteResult)controller.DeleteConfirmed(testObject.ID_Usuari);
             Assert.AreEqual("Logout", rtr_Delete_Consiergeria.RouteValues["action"]);
             Assert.AreEqual("Specified cast is not valid.", controller.HttpContext.Session["ErrorMes"]);
         }
