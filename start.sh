@@ -3,7 +3,7 @@
 # "bash start.sh stop" stops it. Build first (see README).
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
-web="$here/001_GestioHospitalaria/src"
+web="$here/GestioHospitalaria"
 run="$here/.run"
 port=${PORT:-8080}
 stop() {

@@ -9,8 +9,8 @@ status=0
 for project in 003_GestioHospitalariaTestsControlle/src/GestioHospitalaria.Tests 002_GestioHospitalariaIntegracioTest/src/GestioHospitalaria.Integracio.Test; do
   out=$(dirname "$project")/bin/Debug/net48
   rm -f "$out"/BD_GestioHospitalaria.db*
-  cat 001_GestioHospitalaria/src/App_Data/BD_GestioHospitalaria.sql 003_GestioHospitalariaTestsControlle/TestData.sql | sqlite3 "$out/BD_GestioHospitalaria.db" > /dev/null
-  cp 001_GestioHospitalaria/src/bin/SQLite.Interop.dll "$out/"
+  cat GestioHospitalaria/App_Data/BD_GestioHospitalaria.sql 003_GestioHospitalariaTestsControlle/TestData.sql | sqlite3 "$out/BD_GestioHospitalaria.db" > /dev/null
+  cp GestioHospitalaria/bin/SQLite.Interop.dll "$out/"
   dotnet test "$project.csproj" --no-build | tee -a "$log" || status=1
 done
 passed=$(grep -o 'Passed: *[0-9]*' "$log" | awk '{s += $2} END {print s + 0}')
