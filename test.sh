@@ -6,10 +6,10 @@ cd "$(dirname "$0")"
 dotnet build GestioHospitalaria.slnx
 log=$(mktemp)
 status=0
-for project in 003_GestioHospitalariaTestsControlle/src/GestioHospitalaria.Tests 002_GestioHospitalariaIntegracioTest/src/GestioHospitalaria.Integracio.Test; do
+for project in GestioHospitalaria.Tests/GestioHospitalaria.Tests 002_GestioHospitalariaIntegracioTest/src/GestioHospitalaria.Integracio.Test; do
   out=$(dirname "$project")/bin/Debug/net48
   rm -f "$out"/BD_GestioHospitalaria.db*
-  cat GestioHospitalaria/App_Data/BD_GestioHospitalaria.sql 003_GestioHospitalariaTestsControlle/TestData.sql | sqlite3 "$out/BD_GestioHospitalaria.db" > /dev/null
+  cat GestioHospitalaria/App_Data/BD_GestioHospitalaria.sql GestioHospitalaria.Tests/TestData.sql | sqlite3 "$out/BD_GestioHospitalaria.db" > /dev/null
   cp GestioHospitalaria/bin/SQLite.Interop.dll "$out/"
   dotnet test "$project.csproj" --no-build | tee -a "$log" || status=1
 done
