@@ -6,7 +6,7 @@ cd "$(dirname "$0")"
 dotnet build GestioHospitalaria.slnx
 log=$(mktemp)
 status=0
-for project in GestioHospitalaria.Tests/GestioHospitalaria.Tests 002_GestioHospitalariaIntegracioTest/src/GestioHospitalaria.Integracio.Test; do
+for project in GestioHospitalaria.Tests/GestioHospitalaria.Tests GestioHospitalaria.Integracio.Test/GestioHospitalaria.Integracio.Test; do
   out=$(dirname "$project")/bin/Debug/net48
   rm -f "$out"/BD_GestioHospitalaria.db*
   cat GestioHospitalaria/App_Data/BD_GestioHospitalaria.sql GestioHospitalaria.Tests/TestData.sql | sqlite3 "$out/BD_GestioHospitalaria.db" > /dev/null
