@@ -45,119 +45,87 @@ namespace GestioHospitalaria.Auxiliar
         public static SQLiteDataReader findRecord(String consultaSql) 
         {
             String connectionString = ConfigurationManager.ConnectionStrings["BD_GestioHospitalaria"].ConnectionString;
-            SQLiteConnection connection = new SQLiteConnection(ConfigurationManager.ConnectionStrings["BD_GestioHospitalaria"].ConnectionString);
+            SQLiteConnection connection = new SQLiteConnection(connectionString);
             connection.Open();
-            var selectSql = consultaSql;
-            var selectCommand = new SQLiteCommand(selectSql, connection); 
+            var selectCommand = new SQLiteCommand(consultaSql, connection); 
             // Closing the reader closes its connection too.
-            var reader = selectCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
-            return reader;
+            return selectCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
         }
 
 
         public static AdministrarFarmac GetAdministrarFarmacID_1()
         {
-            AdministrarFarmac administrarFarmac = new AdministrarFarmac();
-            administrarFarmac = GetAdministrarFarmacF(1);
-            return administrarFarmac; 
+            return GetAdministrarFarmacF(1);
         }
 
         public static Dosi GetDosiID_1()
         {
-            Dosi dosi = new Dosi();
-            dosi = GetDosiF(1);
-            return dosi; 
+            return GetDosiF(1);
         }
 
         public static EstatReserva GetEstatReservaID_1()
         {
-            EstatReserva estatReserva = new EstatReserva();
-            estatReserva = GetEstatReservaF(1);
-            return estatReserva; 
+            return GetEstatReservaF(1);
         }
 
         public static Frequencia GetFrequenciaID_1()
         {
-            Frequencia frequencia = new Frequencia();
-            frequencia = GetFrequenciaF(1);
-            return frequencia; 
+            return GetFrequenciaF(1);
         }
         
         public static Habitacio GetHabitacioID_1()
         {
-            Habitacio habitacio = new Habitacio();
-            habitacio = GetHabitacioF(1);
-            return habitacio; 
+            return GetHabitacioF(1);
         }
 
         public static Medicament GetMedicamentID_1()
         {
-            Medicament medicament = new Medicament();
-            medicament = GetMedicamentF(1);
-            return medicament; 
+            return GetMedicamentF(1);
         }
 
         public static Pacient GetPacientID_1()
         {
-            Pacient pacient = new Pacient();
-            pacient = GetPacientF(1);
-            return pacient; 
+            return GetPacientF(1);
         }
 
         public static Quirofan GetQuirofanID_1()
         {
-            Quirofan quirofan = new Quirofan();
-            quirofan = GetQuirofanF(1);
-            return quirofan; 
+            return GetQuirofanF(1);
         }
 
         public static Reserva GetReservaID_1()
         {
-            Reserva reserva = new Reserva();
-            reserva = GetReservaF(1);
-            return reserva; 
+            return GetReservaF(1);
         }
 
         public static TipusEmpleat GetTipusEmpleatID_1()
         {
-            TipusEmpleat tipusEmpleat = new TipusEmpleat();
-            tipusEmpleat = GetTipusEmpleatF(1);
-            return tipusEmpleat; 
+            return GetTipusEmpleatF(1);
         }
 
         public static TipusOrdre GetTipusOrdreID_1()
         {
-            TipusOrdre tipusOrdre = new TipusOrdre();
-            tipusOrdre = GetTipusOrdreF(1);
-            return tipusOrdre; 
+            return GetTipusOrdreF(1);
         }
 
         public static Tractament GetTractamentID_1()
         {
-            Tractament tractament = new Tractament();
-            tractament = GetTractamentF(1);
-            return tractament; 
+            return GetTractamentF(1);
         }
 
         public static Usuari GetUsuariID_1()
         {
-            Usuari usuari = new Usuari();
-            usuari = GetUsuariF(1);
-            return usuari; 
+            return GetUsuariF(1);
         }
 
         public static Ingres GetIngresID_1()
         {
-            Ingres ingres = new Ingres();
-            ingres = GetIngresF(1);
-            return ingres;
+            return GetIngresF(1);
         }
 
         public static Ordre GetOrdreID_1()
         {
-            Ordre ordre = new Ordre();
-            ordre = GetOrdreF(1);
-            return ordre;
+            return GetOrdreF(1);
         }
 
 

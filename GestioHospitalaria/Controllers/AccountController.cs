@@ -24,8 +24,7 @@ namespace GestioHospitalaria.Controllers
             {
                 if (ModelState.IsValid)
                 {
-                    Usuari usuarioAutenticado = new Usuari();
-                    usuarioAutenticado = model.IsValidEntity(model.UserName, model.Password);
+                    Usuari usuarioAutenticado = model.IsValidEntity(model.UserName, model.Password);
                     if (usuarioAutenticado != null)
                     {
                         Session["IDUsuari"] = usuarioAutenticado.ID_Usuari;

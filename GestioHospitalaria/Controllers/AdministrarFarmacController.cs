@@ -149,7 +149,7 @@ namespace GestioHospitalaria.Controllers
             {
                 if (GestioHospitalaria.Auxiliar.Auxiliar.is_Authorized(Session, "3"))
                 {
-                    db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                    db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                     ViewBag.CurrentSort = sortOrder;
                     ViewBag.NameSortParm = string.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
@@ -211,9 +211,9 @@ namespace GestioHospitalaria.Controllers
             {
                 if (GestioHospitalaria.Auxiliar.Auxiliar.is_Authorized(Session, "3"))
                 {
-                    db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                    db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
-                    GestioHospitalaria.Models.AdministrarFarmac administrarfarmac = db.AdministrarFarmac.Find(id);
+                    AdministrarFarmac administrarfarmac = db.AdministrarFarmac.Find(id);
                     if (administrarfarmac == null)
                     {
                         return HttpNotFound();
@@ -242,7 +242,7 @@ namespace GestioHospitalaria.Controllers
             {
                 if (GestioHospitalaria.Auxiliar.Auxiliar.is_Authorized(Session, "3"))
                 {
-                    db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                    db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
                     var usuario = db.Usuari.Where(a => a.NomUsuari == this.User.Identity.Name).First();
 
                     ViewBag.Datahora = DateTime.Now.ToString();
@@ -287,7 +287,7 @@ namespace GestioHospitalaria.Controllers
                 string error_msg = "";
                 if (GestioHospitalaria.Auxiliar.Auxiliar.is_Authorized(Session, "3"))
                 {
-                    db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                    db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                     //Comprova que no pugui sortir fora de la temporitzacio
                     error_msg = tractamentOK(administrarfarmac);
@@ -346,7 +346,7 @@ namespace GestioHospitalaria.Controllers
             {
                 if (GestioHospitalaria.Auxiliar.Auxiliar.is_Authorized(Session, "3"))
                 {
-                    db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                    db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                     AdministrarFarmac administrarfarmac = db.AdministrarFarmac.Find(id);
                     if (administrarfarmac == null)
@@ -394,7 +394,7 @@ namespace GestioHospitalaria.Controllers
                 string error_msg = "";
                 if (GestioHospitalaria.Auxiliar.Auxiliar.is_Authorized(Session, "3"))
                 {
-                    db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                    db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                     //Comprova que no pugui sortir fora de la temporitzacio
                     error_msg = tractamentOK(administrarfarmac);
@@ -446,7 +446,7 @@ namespace GestioHospitalaria.Controllers
             {
                 if (GestioHospitalaria.Auxiliar.Auxiliar.is_Authorized(Session, "3"))
                 {
-                    db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                    db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                     AdministrarFarmac administrarfarmac = db.AdministrarFarmac.Find(id);
                     if (administrarfarmac == null)
@@ -479,7 +479,7 @@ namespace GestioHospitalaria.Controllers
             {
                 if (GestioHospitalaria.Auxiliar.Auxiliar.is_Authorized(Session, "3"))
                 {
-                    db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                    db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                     AdministrarFarmac administrarfarmac = db.AdministrarFarmac.Find(id);
                     if (administrarfarmac == null)
@@ -507,7 +507,7 @@ namespace GestioHospitalaria.Controllers
         {
             try
             {
-                db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                 db.Dispose();
             }
@@ -520,7 +520,7 @@ namespace GestioHospitalaria.Controllers
         public String tractamentOK(AdministrarFarmac administrarfarmac)
         {
             try{
-                db = (BD_GestioHospitalariaEntities)((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
+                db = ((EntityGestioHospitalariaManagerRepository)this._repository).getDB();
 
                 string error_msg = "";
 

@@ -39,8 +39,7 @@ namespace GestioHospitalaria.Controllers
                     }
                     else
                     {
-                        Usuari user = new Usuari();
-                        user = model.IsValidEntity(model.NovaContraseny, model.ConfNovaContraseny, model.AntigaContraseny, model.UserName, test);
+                        Usuari user = model.IsValidEntity(model.NovaContraseny, model.ConfNovaContraseny, model.AntigaContraseny, model.UserName, test);
                         if (user != null)
                         {
                             switch (user.ID_TipusEmpleat)
