@@ -32,7 +32,7 @@ namespace GestioHospitalaria.Auxiliar
             else return false;
         }
 
-        public static String setDireccio(System.Web.HttpSessionStateBase Session)
+        public static String getDireccio(System.Web.HttpSessionStateBase Session)
         {
             String DireccioPerCrear;
             if (Session["Direccio"] != null)

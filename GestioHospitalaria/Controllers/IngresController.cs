@@ -331,11 +331,11 @@ namespace GestioHospitalaria.Controllers
                     {
                         db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
-                        var IDUsuari = (from a in db.Usuari where a.NomUsuari == User.Identity.Name select a).First();
+                        var usuari = (from a in db.Usuari where a.NomUsuari == User.Identity.Name select a).First();
 
                         Ordre ordre = db.Ordre.Find(Convert.ToInt32(id));
                         //Afegim informació per defecte a Viewbag
-                        ViewBag.IDUsuari = IDUsuari.ID_Usuari;
+                        ViewBag.IDUsuari = usuari.ID_Usuari;
                         ViewBag.IDOrdre = id;
                         ViewBag.DataInici = DateTime.Now.ToString();
                         //Comprovacio habitacioLliure
@@ -345,7 +345,7 @@ namespace GestioHospitalaria.Controllers
                             ViewBag.IDHabitacio = habitacio.First().ID_Habitacio;
                             ViewBag.ID_Habitacio = new SelectList(db.Habitacio, "ID_Habitacio", "Descripcio", habitacio.First().ID_Habitacio);
                             ViewBag.ID_Ordre = new SelectList(db.Ordre, "ID_Ordre", "ID_Ordre", id);
-                            ViewBag.ID_Usuari = new SelectList(db.Usuari, "ID_Usuari", "NomUsuari", IDUsuari.ID_Usuari);
+                            ViewBag.ID_Usuari = new SelectList(db.Usuari, "ID_Usuari", "NomUsuari", usuari.ID_Usuari);
                             return View();
                         }
                         else

@@ -342,13 +342,13 @@ namespace GestioHospitalaria.Controllers
                     {
                         db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
-                        var x = db.Usuari.Where(a => a.NomUsuari == User.Identity.Name).First();
+                        var usuari = db.Usuari.Where(a => a.NomUsuari == User.Identity.Name).First();
                         ViewBag.ID_TipusOrdre = new SelectList(db.TipusOrdre, "ID_TipusOrdre", "Descripcio");
                         var Pacients = db.Pacient.Select(s => new { ID_Pacient = s.ID_Pacient, Descripcio = SqlFunctions.StringConvert((double)s.ID_Pacient).Trim() + "-" + s.Nom }).ToList();
                         ViewBag.ID_Pacient = new SelectList(Pacients, "ID_Pacient", "Descripcio",id);
                         ViewBag.IDPacient = id;
-                        ViewBag.IDUsuari = x.ID_Usuari;
-                        ViewBag.ID_Usuari = new SelectList(db.Usuari.Where(s => s.ID_TipusEmpleat == 2), "ID_Usuari", "NomUsuari", x.ID_Usuari);
+                        ViewBag.IDUsuari = usuari.ID_Usuari;
+                        ViewBag.ID_Usuari = new SelectList(db.Usuari.Where(s => s.ID_TipusEmpleat == 2), "ID_Usuari", "NomUsuari", usuari.ID_Usuari);
                         return View();
                     }
                     else
@@ -385,7 +385,7 @@ namespace GestioHospitalaria.Controllers
                     db = ((EntityGestioHospitalariaManagerRepository)_repository).getDB();
 
 
-                    var x = db.Usuari.Where(a => a.NomUsuari == User.Identity.Name).First();
+                    var usuari = db.Usuari.Where(a => a.NomUsuari == User.Identity.Name).First();
                     if (ModelState.IsValid)
                     {
                         db.Ordre.Add(ordre);

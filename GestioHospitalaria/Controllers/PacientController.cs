@@ -144,7 +144,7 @@ namespace GestioHospitalaria.Controllers
 
                     ViewBag.CurrentSort = sortOrder;
 
-                    ViewBag.Direccio = Auxiliar.Auxiliar.setDireccio(Session);
+                    ViewBag.Direccio = Auxiliar.Auxiliar.getDireccio(Session);
                     ViewBag.NameSortParm = String.IsNullOrEmpty(sortOrder) ? "" : sortOrder;
 
                     var pacients = from s in db.Pacient
